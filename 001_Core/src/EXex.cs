@@ -1,0 +1,13 @@
+using UnityEngine.UI;
+using UnityEngine;
+
+public static class EXex
+{
+  /// <summary>
+  /// The int parameter is not used; the label is shown only when its text is non-empty.
+  /// </summary>
+  public static void HideIfNoText(this Text text, int a)
+  {
+    text.gameObject.SetActive(text.text.Equals(string.Empty) == false);
+  }
+}

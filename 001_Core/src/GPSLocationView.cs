@@ -1,0 +1,124 @@
+using RSG;
+using UnityEngine;
+using Registry.UI;
+using System;
+using UnityEngine.UI;
+using System.Collections.Generic;
+using System.Linq;
+using Pool;
+using SWork.Unity.Extension;
+
+
+/// <summary>
+/// List of places found by the GPS scan, shown as floating tags around the camera. Tags come from a
+/// pool shared by all instances.
+/// </summary>
+public class GPSLocationView : CanvasUI
+{
+    public Camera Camera;
+    public LocationInput ScanInput;
+    public Text LocationText;
+
+    [Header("Prefab")] public ARLocationButton ARLocationButton;
+
+    /// <summary>
+    /// Static, so the pool and its tags survive scene loads. The tags are kept alive by
+    /// DontDestroyOnLoad.
+    /// </summary>
+    static PoolManager<ARLocationButton> _objectPool;
+
+    protected override void OnInitialize()
+    {
+        base.OnInitialize();
+        if (_objectPool == null)
+        {
+            _objectPool = new PoolManager<ARLocationButton>(CreateInstance);
+        }
+    }
+
+    public void Open(GeoCoordinate currentLocation, List<IXRGeology> objs)
+    {
+        Open();
+        LocationText.Set(currentLocation.ToString());
+        GenerateLocationTag(objs);
+    }
+
+    protected override void OnClose()
+    {
+        base.OnClose();
+        _objectPool.DeactiveAllObject(OnDeactiveLocationTag);
+    }
+
+    private ARLocationButton CreateInstance()
+    {
+        var obj = Instantiate(ARLocationButton);
+        obj.gameObject.name = "[Tag] Object " + _objectPool.GetObjectCount();
+
+        obj.DeactiveGameObject();
+        DontDestroyOnLoad(obj.gameObject);
+        return obj;
+    }
+
+    const float MIN_FLOATING = 0f;
+    const float MAX_FLOATING = 200f;
+
+    /// <summary>
+    /// Tags are placed in order of distance, nearest lowest. Height goes up by 200 divided by the
+    /// count: with 4 places the heights are 0, 50, 100 and 150. An empty list divides by zero and
+    /// gives Infinity, but no tag reads it.
+    /// </summary>
+    private void GenerateLocationTag(List<IXRGeology> objs)
+    {
+        var order = 0;
+        var count = objs.Count();
+
+        var floatPerOrder = MAX_FLOATING / count;
+
+        // Tags that are not activated again in this pass are released by Cleanup at the end.
+        _objectPool.MarkAllAsReusable();
+        foreach (IXRGeology obj in objs.OrderBy(obj => obj.GetDetectedRange()))
+        {
+            _objectPool.ActivateObject((arButton) =>
+            {
+                arButton.transform.position = new Vector3(0, floatPerOrder * order, 0);
+                SpawnObjectToMap(arButton, obj);
+            });
+
+            // The callback reads order. This only works if ActivateObject calls it before the
+            // increment.
+            order++;
+        }
+
+        _objectPool.Cleanup(OnDeactiveLocationTag);
+    }
+
+    /// <summary>
+    /// The handler is cleared before it is added, so a reused tag never fires the previous place's
+    /// action. The horizontal position is offset by 10 on x and z and uses the cosine and sine of
+    /// the stored value times the distance.
+    /// </summary>
+    private void SpawnObjectToMap(ARLocationButton arButton, IXRGeology obj)
+    {
+        arButton.OnClick = null;
+        arButton.OnClick += () => { DisplayModel(obj); };
+        arButton.Open(obj.GetName());
+
+        arButton.AutoRotate.Target = Camera.transform;
+
+        arButton.SetCameraInput(Camera);
+        arButton.transform.position = new Vector3(10 + (Mathf.Cos(obj.GetDetectedRadius()) * obj.GetDetectedRange()),
+            arButton.transform.position.y, 10 + (Mathf.Sin(obj.GetDetectedRadius()) * obj.GetDetectedRange()));
+    }
+
+    private void DisplayModel(IXRGeology obj)
+    {
+        Debug.Log("click object -> " + obj.GetName() + "," + obj.ID);
+        ControllerBase<ARController>.Controller.ActiveXRObject(obj);
+    }
+
+    private void OnDeactiveLocationTag(ARLocationButton obj)
+    {
+        obj.Open(String.Empty);
+        obj.Close();
+    }
+}

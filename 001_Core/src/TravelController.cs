@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using RSG;
+using UnityEngine;
+using Core.System;
+
+public class TravelController : ControllerBase<TravelController>
+{
+    public int T_DataSize = 10;
+    public TravelView View
+    {
+        get
+        {
+            return (TravelView)GetView();
+        }
+    }
+
+    public override void SetView(IView view)
+    {
+        if (view is TravelView)
+        {
+            base.SetView(view);
+        }
+    }
+
+    string _currentFilter = string.Empty;
+
+    /// <summary>
+    /// The view opens and focuses the button at once; the location list arrives once the location
+    /// system is ready.
+    /// </summary>
+    public void OpenViewByFilter(string filter)
+    {
+        _currentFilter = filter;
+
+        View.Open();
+        View.FocusFilterButton(filter);
+
+        // Polls each frame until ready; progress is never reported here, so OnProgress will not
+        // start the animation.
+        Promises.Coroutine<bool>((result) => WaitingServerReady(result))
+                .Progress(p => OnProgress(p))
+                .Then((result) =>
+                {
+                    CloseLoadingAnimation();
+                    return GetLocationsFromDatabase();
+                })
+                .Then((result) => FilterData(result, filter))
+                .Then((result) =>
+                {
+                    DisplayLocation(result);
+                });
+    }
+
+    private void OnProgress(float p)
+    {
+        View.PlayLoadingAnimation();
+    }
+
+    private void CloseLoadingAnimation()
+    {
+        View.StopLoadingAnimation();
+    }
+
+    /// <summary>
+    /// Resolves true once LocationSystem reports ready, with no timeout.
+    /// </summary>
+    private System.Collections.IEnumerator WaitingServerReady(Promise<bool> arg)
+    {
+        while (LocationSystem.Instance.IsReady() == false)
+        {
+            yield return null;
+        }
+
+        arg.Resolve(true);
+    }
+
+    IPromise<List<ILocation>> GetLocationsFromDatabase()
+    {
+        return LocationSystem.Instance.GetLocationList();
+    }
+    private void DisplayLocation(List<ILocation> locations)
+    {
+        View.Open(locations);
+        Debug.Log("Open Travel view with -> " + locations.Count);
+    }
+
+    private bool FilterData(ILocation location, string filter)
+    {
+        return location.GetCategory().Equals(filter);
+    }
+    private List<ILocation> FilterData(List<ILocation> location, string filter)
+    {
+        return location.Where(obj => obj.GetCategory().Equals(filter)).ToList();
+    }
+}
