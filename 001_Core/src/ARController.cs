@@ -145,7 +145,7 @@ public class ARController : ControllerBase<ARController>
 
     public void ScanGPS(GeoCoordinate location)
     {
-        GlobalCoroutine.Instance.StartCoroutine(ScaningLocation(location, ShowScanResult));
+        StaticCoroutine.Instance.StartCoroutine(ScaningLocation(location, ShowScanResult));
     }
 
     /// <summary>

@@ -80,7 +80,7 @@ public class EditProfileView : CanvasUI
 
     /// <summary>
     /// Builds the new user from the fields; the avatar comes from the picked path, not from the
-    /// stored URL, and is empty when no photo was picked.
+    /// stored URL, and is null when no photo was picked, so the current avatar is kept.
     /// </summary>
     private User GenerateUserFromEditField()
     {
@@ -88,7 +88,7 @@ public class EditProfileView : CanvasUI
         newData.UID = User.Instance?.UID.SafeNull() ?? string.Empty;
         newData.Name = InputName.text.SafeNull();
         newData.SurName = InputSurname.text.SafeNull();
-        newData.AvatarUrl= _imgPath.SafeNull();
+        newData.AvatarUrl= string.IsNullOrEmpty(_imgPath) ? null : _imgPath;
         newData.DisplayName = InputDisplayName.text.SafeNull();
         newData.Call = InputPhoneNumber.text.SafeNull();
         newData.Email = InputEmail.text.SafeNull();

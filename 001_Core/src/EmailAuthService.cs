@@ -171,7 +171,7 @@ public class EmailAuthService : IAuth
         {
             // Any failed read is taken as a missing profile and reported as "DataNull", which
             // sends the user to profile creation.
-            User.Instance = await db.GetUserDataTask(fbUser.UserId);
+            User.Instance = await db.GetUserDataTask(fbUser.UserId) ?? throw new System.Exception("DataNull");
         }
         catch (System.Exception ex)
         {

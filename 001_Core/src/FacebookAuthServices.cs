@@ -153,7 +153,7 @@ public class FacebookAuthServices : MonoBehaviour
 
         try
         {
-            User.Instance = await dataHand.GetUserDataTask(User.Instance.UID);
+            User.Instance = await dataHand.GetUserDataTask(User.Instance.UID) ?? throw new Exception("DataNull");
         }
         catch (Exception ed)
         {

@@ -49,8 +49,8 @@ public class LanguageContainer : SerializedMonoBehaviour {
             if (LanguageTemplate[i].TextNormal != null)
             {
                 LanguageTemplate[i].TextNormal.text = LanguageTemplate[i].LanguageString.GetByLanguage();
-                LanguageTemplate[i].Text.font = ChangeFont();
-                LanguageTemplate[i].Text.fontStyle = CheckBold(LanguageTemplate[i].Bold);
+                LanguageTemplate[i].TextNormal.font = ChangeFont();
+                LanguageTemplate[i].TextNormal.fontStyle = CheckBold(LanguageTemplate[i].Bold);
             }
             //Input Field Component
             if (LanguageTemplate[i].Input_Field != null)

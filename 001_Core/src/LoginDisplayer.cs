@@ -69,8 +69,8 @@ public class LoginDisplayer : MonoBehaviour
                 _popup.Show();
                 break;
 
-            // The preloader is not hidden on this branch.
             case "VerifyEmail":
+                MNP.HidePreloader();
                 UI_Controller.EmailVertifyText.text = EmailField.text;
                 UI_Controller.LoginFunc("VerifyEmail");
                 break;

@@ -124,7 +124,7 @@ public class PhoneAuthServices : IAuth {
         DatabaseHandler dataHand = new DatabaseHandler ();
 
         try {
-            User.Instance = await dataHand.GetUserDataTask (User.Instance.UID);
+            User.Instance = await dataHand.GetUserDataTask (User.Instance.UID) ?? throw new Exception ("DataNull");
         } catch (Exception ed) {
             Debug.Log (ed.Message);
             // Same split as the Facebook flow: sign-in worked but the profile read failed.

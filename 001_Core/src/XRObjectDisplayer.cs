@@ -219,7 +219,7 @@ public class XRObjectDisplayer : CanvasUI {
         if (modelData.Model.Require == ModelObject.RequireExtra.Water) {
             Water.Active();
         }
-        else if (modelData.Model.Require == ModelObject.RequireExtra.Water) {
+        else if (modelData.Model.Require == ModelObject.RequireExtra.Ground) {
             Ground.Active();
         }
     }

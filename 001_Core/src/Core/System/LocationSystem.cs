@@ -262,7 +262,7 @@ namespace Core.System
         {
             // Skips starting a second coroutine while a download is already running.
             if(!_isDownloading)
-                GlobalCoroutine.Instance.StartCoroutine(LoadingDatabaseFromServer());
+                StaticCoroutine.Instance.StartCoroutine(LoadingDatabaseFromServer());
         }
 
         public event Action UpdateNotification; 
@@ -503,7 +503,7 @@ namespace Core.System
                 ContactWebsite = rawLocationData?.ContactInfo?.Url.SafeNull() ?? string.Empty,
                 ContactLocation = rawLocationData?.Coordinate ?? default,
                 ContactTelphone = rawLocationData?.ContactInfo?.Phone.SafeNull() ?? string.Empty,
-                AverageStar = (float?)rawLocationData?.ReviewPropertys?.ReviewSum ?? 0,
+                AverageStar = (float?)rawLocationData?.ReviewPropertys?.ReviewStar ?? 0,
                 Tier = new Dictionary<int, int>()
                 {
                     {1, rawLocationData?.ReviewPropertys?.OneStar ?? 0},

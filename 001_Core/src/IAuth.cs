@@ -1,0 +1,6 @@
+/// <summary>
+/// A sign-in service.
+/// </summary>
+public interface IAuth
+{
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// A device position in degrees.
+/// </summary>
+public interface ICoordinate
+{
+    float Latitude { get; }
+    float Longtitude { get; }
+}

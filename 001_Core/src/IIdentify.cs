@@ -1,0 +1,8 @@
+/// <summary>
+/// Something with an id and a display name.
+/// </summary>
+public interface IIdentify
+{
+    string GetIdentify();
+    string GetName();
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A bar showing a value against a maximum.
+/// </summary>
+public interface IProgression
+{
+}

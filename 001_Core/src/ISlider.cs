@@ -1,0 +1,7 @@
+/// <summary>
+/// One slide of a SlideView.
+/// </summary>
+public interface ISlider
+{
+    ITexture GetImage();
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// A texture that may still be loading.
+/// </summary>
+public interface ITexture
+{
+    Texture GetTexture();
+    bool IsReady();
+}

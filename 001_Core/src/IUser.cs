@@ -1,0 +1,6 @@
+/// <summary>
+/// A user profile.
+/// </summary>
+public interface IUser
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A user interface element held by reference.
+/// </summary>
+public interface IUserInterface
+{
+}
