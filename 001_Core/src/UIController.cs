@@ -8,20 +8,24 @@ public class UIController : UniqueBaseSystem<UIController>
 {
     public void OpenHome()
     {
+        CloseAllControllerView(HomeController.Controller);
         HomeController.Controller.OpenView();
     }
 
     public void OpenSearch()
     {
+        CloseAllControllerView(SearchController.Controller);
         SearchController.Controller.OpenView();
     }
     public void OpenSearch(string keyword)
     {
+        CloseAllControllerView(SearchController.Controller);
         SearchController.Controller.SearchAndDisplay(keyword);
     }
 
     public void OpenProfiler()
     {
+        CloseAllControllerView(ProfileController.Controller);
         ProfileController.Controller.OpenView();
     }
     public void OpenMap()
@@ -38,6 +42,7 @@ public class UIController : UniqueBaseSystem<UIController>
     }
     public void OpenTravel(string filter)
     {
+        CloseAllControllerView(TravelController.Controller);
         TravelController.Controller.OpenViewByFilter(filter);
     }
 

@@ -8,7 +8,7 @@ using UnityEngine.UI;
 namespace TMPro
 {
     [Flags]
-    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4, Strikethrough = 64 }
+    public enum FontStyles { Normal = 0, Bold = 1, Italic = 2, Underline = 4 }
 
     public class TMP_FontAsset : ScriptableObject
     {
