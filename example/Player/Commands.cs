@@ -51,18 +51,19 @@ public static class Commands
         return !EngineHost.QuitRequested;
     }
 
-    /// <summary>A public method of an active component, else of a plain class's Instance/Controller or a
-    /// new instance; a delegate parameter gets a callback that prints what it is called with.</summary>
+    /// <summary>A public method of an active component (a static one of a component class without one), else of a
+    /// plain class's Instance/Controller or a new instance; a delegate parameter gets a callback that prints its call.</summary>
     static void Call(string target, string name, string[] args)
     {
         object obj = Find(target, true, c => HasMethod(c.GetType(), name));
         var type = obj?.GetType() ?? TypeNamed(target);
-        if (obj == null && (type == null || typeof(Component).IsAssignableFrom(type)))
+        if (type == null)
             throw new Exception("no active " + target + " with " + name);
-        if (obj == null)
+        bool staticOnly = obj == null && typeof(Component).IsAssignableFrom(type);
+        if (obj == null && !staticOnly)
             obj = type.GetProperties(BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)
                 .FirstOrDefault(p => (p.Name == "Instance" || p.Name == "Controller") && type.IsAssignableFrom(p.PropertyType))?.GetValue(null);
-        foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == name))
+        foreach (var m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static).Where(m => m.Name == name && (m.IsStatic || !staticOnly)))
         {
             var values = Convert(m.GetParameters(), args, target + "." + name);
             if (values == null)
@@ -74,7 +75,7 @@ public static class Commands
                 Console.WriteLine("= " + result);
             return;
         }
-        throw new Exception(target + " has no " + name + " taking " + args.Length + " argument(s)");
+        throw new Exception(staticOnly ? "no active " + target + " with " + name : target + " has no " + name + " taking " + args.Length + " argument(s)");
     }
 
     static bool HasMethod(Type t, string name) => t.GetMethods().Any(m => m.Name == name);
@@ -118,8 +119,9 @@ public static class Commands
     /// <summary>An inspector value of a component, active or not.</summary>
     static void Set(string arg, string value)
     {
-        var c = Find(Head(arg), false, null) ?? throw new Exception("no " + Head(arg));
         var name = Tail(arg);
+        var c = Find(Head(arg), false, x => x.GetType().GetField(name, Any) != null || x.GetType().GetProperty(name, Any) != null)
+            ?? throw new Exception("no " + Head(arg) + " with " + name);
         var f = c.GetType().GetField(name, Any);
         var p = f == null ? c.GetType().GetProperty(name, Any) : null;
         if (f == null && p == null)
@@ -202,6 +204,7 @@ public static class Commands
                 TMP_InputField x => "input " + path + ": \"" + x.text + "\"" + Off(x),
                 TMP_Dropdown x => "dropdown " + path + ": " + (x.options.Count > x.value ? x.options[x.value].text : "") + " (" + x.options.Count + ")",
                 Button x => "button " + path + Off(x),
+                Animator x when x.CurrentState != null => "panel " + path + ": " + x.CurrentState,
                 Image x when x.sprite != null => "image " + path + ": " + x.sprite.name + " " + x.sprite.rect.width + "x" + x.sprite.rect.height,
                 RawImage x when x.texture != null => "image " + path + ": " + x.texture.name + " " + x.texture.width + "x" + x.texture.height,
                 _ => null
@@ -220,15 +223,20 @@ public static class Commands
 
     static string Show(object o) => o is Array a ? string.Join(", ", a.Cast<object>()) : o?.ToString() ?? "null";
 
-    /// <summary>The first component (active ones only if asked) whose class name or GameObject path is the target.</summary>
+    /// <summary>The first component (active ones only if asked) whose class name or GameObject path is the target;
+    /// "target#n" takes the n-th.</summary>
     static Component Find(string target, bool activeOnly, Func<Component, bool> match)
     {
+        var nth = Regex.Match(target, @"^(.*)#(\d+)$");
+        if (nth.Success)
+            target = nth.Groups[1].Value;
         return EngineHost.AllGameObjects()
             .Where(g => !activeOnly || g.activeInHierarchy)
             .SelectMany(g => g.GetComponents<Component>())
             .Where(c => !activeOnly || !(c is Behaviour b) || b.enabled)
             .Where(c => c.GetType().Name == target || Path(c.gameObject) == target || Path(c.gameObject).EndsWith("/" + target))
-            .FirstOrDefault(c => match == null || match(c));
+            .Where(c => match == null || match(c))
+            .Skip(nth.Success ? int.Parse(nth.Groups[2].Value) - 1 : 0).FirstOrDefault();
     }
 
     static object Member(string target, string name, bool activeOnly)
@@ -271,7 +279,7 @@ public static class Commands
     {
         if (s == "null" && !t.IsValueType)
             return null;
-        if (t == typeof(string))
+        if (t == typeof(string) || t == typeof(object))
             return s;
         if (t.IsEnum)
             return Enum.Parse(t, s, true);

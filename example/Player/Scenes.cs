@@ -49,10 +49,10 @@ public static class Scenes
         _made.Clear();
         var ui = Make<UILoginSceneController>();
         Wire(ui);
-        var login = Make<LoginDisplayer>(null, ui.Login.transform);
-        var phone = Make<PhoneRegisterDisplayer>(null, ui.PhoneRegister.transform);
-        var countries = Make<ReadJsonCountryData>(null, ui.PhoneRegister.transform);
-        var profile = Make<CreateUserDataDisplayer>(null, ui.CreateUserProfile.transform);
+        var login = Add<LoginDisplayer>(ui.Login);
+        var phone = Add<PhoneRegisterDisplayer>(ui.PhoneRegister);
+        var countries = Add<ReadJsonCountryData>(ui.PhoneRegister);
+        Add<CreateUserDataDisplayer>(ui.CreateUserProfile);
         var language = Make<LanguageContainer>();
         WireAll();
         phone.OTP_Input_Field.transform.SetParent(ui.PhoneVerify.transform, false);
@@ -148,7 +148,9 @@ public static class Scenes
         display.LoadingAnimationState = "Loading";
         WireAll();
         scanner.MarkerDownloaderMask = view.DownloadMarkerMask;
-        view.DownloadMarkerMask.SetActive(false);
+        foreach (var go in new[] { view.DownloadMarkerMask, display.XRSpriteRender.gameObject, display.Ground, display.Water })
+            go.SetActive(false);
+        display.VideoPlane.enabled = false;
         Set(view, "_frontCameraRender", null, c => c.gameObject.SetActive(false));
         foreach (CanvasUI ui in new CanvasUI[] { marker, loading, gps, display })
             ui.Canvas.enabled = ui.GraphicRaycaster.enabled = false;
@@ -167,6 +169,14 @@ public static class Scenes
     public static T Make<T>(string name = null, Transform parent = null) where T : Component
     {
         var c = (T)NewChild(typeof(T), name ?? typeof(T).Name, parent);
+        _made.Add(c);
+        return c;
+    }
+
+    /// <summary>T added beside another component (on the same GameObject), wired with the others.</summary>
+    public static T Add<T>(Component beside) where T : Component
+    {
+        var c = beside.gameObject.AddComponent<T>();
         _made.Add(c);
         return c;
     }

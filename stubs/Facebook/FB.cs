@@ -109,7 +109,7 @@ namespace Facebook.Unity
                 result.PostId = id + "_" + RandomNumberGenerator.GetInt32(1, int.MaxValue);
                 result.RawResult = new JObject { ["postId"] = result.PostId }.ToString();
             }
-            Debug.Log(id == null ? "[Facebook] share cancelled: " + contentURL : "[Facebook] shared " + contentURL + " " + contentTitle + " as post " + result.PostId);
+            Debug.Log(id == null ? "[Facebook] share cancelled: " + contentURL : "[Facebook] shared " + contentURL + " as post " + result.PostId);
             callback?.Invoke(result);
         }
     }

@@ -1,0 +1,121 @@
+using System;
+using Firebase;
+using Firebase.Auth;
+using Newtonsoft.Json.Linq;
+using StandIn;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Field checks and their popups, language codes, and the messages shown per language.</summary>
+public class TextRuleTests : StandInTest
+{
+    [Theory]
+    [InlineData("Empty", "", false)]
+    [InlineData("Empty", null, false)]
+    [InlineData("Empty", " ", true)]
+    [InlineData("Email", "user.name@mail.example", true)]
+    [InlineData("Email", "user@mail", false)]
+    [InlineData("Email", "us er@mail.example", false)]
+    [InlineData("Language", "abc123", true)]
+    [InlineData("Language", "รหัส123", false)]
+    [InlineData("Symbol", "a_b", false)]
+    [InlineData("Symbol", "ab", true)]
+    [InlineData("UserName", "a-b", false)]
+    [InlineData("MinMax", "abcdef", true)]
+    [InlineData("MinMax", "abcde", false)]
+    [InlineData("MinMax", "abcdefghijklm", false)]
+    [InlineData("MinMax", "abc\ndef", false)]
+    public void InputRules_PassOrShowAPopup(string rule, string text, bool valid)
+    {
+        bool result = rule switch
+        {
+            "Empty" => InputValid.EmptyValid(text, "Field"),
+            "Email" => InputValid.EmailValid(text, "Field"),
+            "Language" => InputValid.LanguageValid(text, "Field"),
+            "Symbol" => InputValid.SymbolValid(text, "Field"),
+            "UserName" => InputValid.UserNameValid(text, "Field"),
+            _ => InputValid.MiniMaxValid(text, 6, 12, "Field"),
+        };
+        Assert.Equal(valid, result);
+        Assert.Equal(valid, PopupHost.Current == null);
+    }
+
+    [Fact]
+    public void InputPopup_SpeaksTheCurrentLanguage_AndOkClosesIt()
+    {
+        Assert.False(InputValid.EqualTwoStringValid("Secret1", "secret1", ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.RePassword)));
+        Assert.Equal(("ระบบ", "ยืนยันรหัผ่านอีกครั้ง ต้องไม่ต่างกัน"), (PopupHost.Current.Title, PopupHost.Current.Text));
+        Assert.Equal(new[] { "ตกลง" }, PopupHost.Current.ActionTitles);
+        PopupHost.Press("ตกลง");
+        Assert.Null(PopupHost.Current);
+
+        MultiLanguageString.Language = SystemLanguage.English;
+        Assert.False(InputValid.MiniMaxValid("abc", 6, 12, "Password"));
+        Assert.Equal(("System", "Password must not be less than 6 and greater than 12 characters"), (PopupHost.Current.Title, PopupHost.Current.Text));
+        Assert.Equal(new[] { "OK" }, PopupHost.Current.ActionTitles);
+        PopupHost.Press("OK");
+        Assert.True(InputValid.EqualTwoStringValid(null, null, "Password"));
+        Assert.Null(PopupHost.Current);
+    }
+
+    [Fact]
+    public void LanguageCodes_MapThaiEnglishChinese_OthersToThai()
+    {
+        var s = new MultiLanguageString("ไทย", "English", null);
+        MultiLanguageString.Language = SystemLanguage.English;
+        Assert.Equal((1, "English"), (MultiLanguageString.LanguageCode, s.GetByLanguage()));
+        MultiLanguageString.Language = SystemLanguage.Chinese;
+        Assert.Equal((2, SystemLanguage.Chinese, null), (MultiLanguageString.LanguageCode, MultiLanguageString.Language, s.GetByLanguage()));
+        MultiLanguageString.Language = SystemLanguage.French;
+        Assert.Equal((0, SystemLanguage.Thai, "ไทย"), (MultiLanguageString.LanguageCode, MultiLanguageString.Language, s.GetByLanguage()));
+        MultiLanguageString.LanguageCode = 7;
+        Assert.Equal((SystemLanguage.Thai, "ไทย"), (MultiLanguageString.Language, s.GetByLanguage()));
+    }
+
+    [Theory]
+    [InlineData(SystemLanguage.Thai, AuthError.WrongPassword, "รหัสผ่านผิดพลาด")]
+    [InlineData(SystemLanguage.English, AuthError.WrongPassword, "Wrong Password")]
+    [InlineData(SystemLanguage.Chinese, AuthError.WrongPassword, "密码错误")]
+    [InlineData(SystemLanguage.English, AuthError.EmailAlreadyInUse, "Email Already In Use")]
+    [InlineData(SystemLanguage.Thai, AuthError.InvalidCredential, "InvalidCredential")]
+    [InlineData(SystemLanguage.Chinese, (AuthError)99, "99")]
+    public void AuthErrors_GiveTheMessageOfTheCurrentLanguage(SystemLanguage language, AuthError code, string expected)
+    {
+        MultiLanguageString.Language = language;
+        Assert.Equal(expected, FirebaseErrorException.GetErrorMessage(new FirebaseException((int)code, "raw")));
+    }
+
+    [Fact]
+    public void NonFirebaseError_ShowsItsWholeText()
+    {
+        Assert.Contains("InvalidOperationException: boom", FirebaseErrorException.GetErrorMessage(new InvalidOperationException("boom")));
+    }
+
+    [Theory]
+    [InlineData(SystemLanguage.Thai, ErrorMessage.ErrorMessages.Email, "อีเมล")]
+    [InlineData(SystemLanguage.English, ErrorMessage.ErrorMessages.PleaseWait, "Please Wait")]
+    [InlineData(SystemLanguage.Chinese, ErrorMessage.ErrorMessages.Ok, "好")]
+    [InlineData(SystemLanguage.Thai, (ErrorMessage.ErrorMessages)0, "มีบางอย่างผิดพลาด")]
+    [InlineData(SystemLanguage.English, (ErrorMessage.ErrorMessages)0, "Some thing went wrong.")]
+    public void InterfaceWords_FollowTheLanguage(SystemLanguage language, ErrorMessage.ErrorMessages code, string expected)
+    {
+        MultiLanguageString.Language = language;
+        Assert.Equal(expected, ErrorMessage.GetMessage(code));
+    }
+
+    [Fact]
+    public void JsonReaders_GiveDefaultsForMissingOrWrongTypedValues()
+    {
+        var o = JObject.Parse("{'n':5,'s':'x','name':{'th':'ท','en':7},'flag':false}");
+        Assert.Equal(("x", null, null), (o.GetString("s"), o.GetString("n"), o.GetString("none")));
+        Assert.Null(new JArray().GetString("s"));
+        var name = o.GetMultiLanguageString("name");
+        Assert.Equal(("ท", null, null), (name.Th, name.En, name.Cn));
+        Assert.Null(o.GetMultiLanguageString("s"));
+        Assert.Null(o.GetMultiLanguageString("none"));
+        Assert.Equal((0, 0.0, 0f, 5), (o.GetInt("none"), o.GetDouble("none"), o.GetFloat("none"), o.GetInt("n")));
+        Assert.Equal(default(DateTime), o.GetDatetime("none"));
+        Assert.Equal((true, false, false), (o.GetBool("none", true), o.GetBool("none", false), o.GetBool("flag", true)));
+        Assert.Equal(0, ((JToken)null).GetInt("n"));
+    }
+}
