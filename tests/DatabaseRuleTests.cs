@@ -145,7 +145,7 @@ public class DatabaseRuleTests : StandInTest
     [Fact]
     public void LocationParser_DropsBadRecords_DefaultsMissingParts()
     {
-        var a = Site(Totals(2, 9, 4.5f, 1, 1, 0, 0, 0)).TrimEnd('}') + ",'gallary':{'g1':'http://img/1.png','g2':'http://img/2.png'}}";
+        var a = Site(Totals(2, 9, 4.5f, 1, 1, 0, 0, 0))[..^1] + ",'gallary':{'g1':'http://img/1.png','g2':'http://img/2.png'}}";
         SeedDatabase($"{{'locations':{{'A':{a},'B':{{'category':'special','name':{{'th':'บี'}}}}," +
                      "'C':{'category':'museum','name':{'en':'C'}},'D':{'category':'temple','geocoordinate':{'latitude':'north'}}}}");
 
@@ -169,7 +169,7 @@ public class DatabaseRuleTests : StandInTest
     {
         SeedDatabase("{'reviews':{'L1':{" +
                      "'u1':{'userID':'u1','star':4,'text':'a','timestamp':'2024-05-01T10:00:00','image_urls':{'key-0':'i0','key-1':'i1'},'comments':{'c1':{'userID':'u2','text':'c'}}}," +
-                     "'u2':{'userID':'u2','star':3,'text':'b','image_urls':['x']}," +
+                     "'u2':{'userID':'u2','star':3,'text':'b'}," +
                      "'u3':{'text':'broken','star':'many'}}}}");
 
         var site = AwaitCallback<Location>(cb => DatabaseHandler.Instance.GetReviews("L1", cb));

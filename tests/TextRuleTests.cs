@@ -13,7 +13,7 @@ public class TextRuleTests : StandInTest
     [InlineData("Empty", "", false)]
     [InlineData("Empty", null, false)]
     [InlineData("Empty", " ", true)]
-    [InlineData("Email", "user.name@mail.example", true)]
+    [InlineData("Email", "user.name@mail.co.th", true)]
     [InlineData("Email", "user@mail", false)]
     [InlineData("Email", "us er@mail.example", false)]
     [InlineData("Language", "abc123", true)]

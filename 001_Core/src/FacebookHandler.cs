@@ -22,8 +22,10 @@ public static class FacebookHandler
         }
         FB.ShareLink(new Uri(url), callback: result =>
         {
-            if (result.Cancelled || !string.IsNullOrEmpty(result.Error))
-                Debug.Log("Share cancelled or failed : " + result.Error);
+            if (result.Cancelled)
+                Debug.Log("Share cancelled : " + url);
+            else if (!string.IsNullOrEmpty(result.Error))
+                Debug.Log("Share failed : " + result.Error);
             else
                 Debug.Log("Shared to Facebook : " + url);
         });

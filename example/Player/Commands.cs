@@ -279,6 +279,8 @@ public static class Commands
     {
         if (s == "null" && !t.IsValueType)
             return null;
+        if (s == "$")
+            return t.IsInstanceOfType(Last) ? Last : throw new Exception("the last callback gave no " + t.Name);
         if (t == typeof(string) || t == typeof(object))
             return s;
         if (t.IsEnum)
@@ -299,7 +301,14 @@ public static class Commands
         return Expression.Lambda(t, body, ps).Compile();
     }
 
-    static void Print(string label, object[] args) => Console.WriteLine(label + " -> " + string.Join(", ", args.Select(Show)));
+    /// <summary>The first value the last printed callback received: the argument "$" hands it on.</summary>
+    static object Last;
+
+    static void Print(string label, object[] args)
+    {
+        Last = args.FirstOrDefault();
+        Console.WriteLine(label + " -> " + string.Join(", ", args.Select(Show)));
+    }
 
     static string Head(string arg) => arg.Contains('.') ? arg.Substring(0, arg.IndexOf('.')) : arg;
 
