@@ -146,7 +146,11 @@ public static class Scenes
         view.ScanningMarker = marker;
         loading.AnimationName = "Loading";
         display.LoadingAnimationState = "Loading";
+        var target = Make<ImageTargetBehaviour>("Marker");
+        target.TrackableName = "site-video";
+        target.gameObject.AddComponent<MarkerXR>();
         WireAll();
+        display.LoadButton.gameObject.AddComponent<Image>();
         scanner.MarkerDownloaderMask = view.DownloadMarkerMask;
         foreach (var go in new[] { view.DownloadMarkerMask, display.XRSpriteRender.gameObject, display.Ground, display.Water })
             go.SetActive(false);

@@ -1,0 +1,305 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Firebase.Auth;
+using StandIn;
+using TMPro;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UnityEngine.Video;
+using Vuforia;
+using Xunit;
+using ZentaDex.UI;
+
+/// <summary>Jobs J17-J28: the example player's scenes, the job's button or call, frames, and what the user or the store sees.</summary>
+public class JobTests2 : StandInTest
+{
+    const string Bucket = "example-project.appspot.com";
+
+    public JobTests2() => Scenes.RegisterAll();
+
+    static void Load(string scene)
+    {
+        SceneManager.LoadScene(scene);
+        EngineHost.Frames(3);
+        Assert.Equal(scene, EngineHost.CurrentScene);
+    }
+
+    /// <summary>A component of the live scene (active or not), or of a given filter.</summary>
+    static T Find<T>(Func<T, bool> where = null) where T : Component =>
+        EngineHost.AllGameObjects().SelectMany(g => g.GetComponents<T>()).First(c => where == null || where(c));
+
+    static T Field<T>(object o, string name) =>
+        (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+
+    /// <summary>A developer component on a GameObject of its own, wired and woken as the player's "add" command does.</summary>
+    static T Add<T>() where T : Component
+    {
+        var go = new GameObject(typeof(T).Name, typeof(RectTransform));
+        go.SetActive(false);
+        var c = go.AddComponent<T>();
+        Scenes.Wire(c);
+        go.SetActive(true);
+        return c;
+    }
+
+    static string Site(string name, double lat, double lon, string totals = "") =>
+        $"{{'category':'temple','name':{{'th':'{name}','en':'{name}','cn':'{name}'}},'description':{{'th':'d','en':'d','cn':'d'}}," +
+        $"'image_urls':'','contact':{{'description':'c','phone':'021234567','url':'http://site.example'}}," +
+        $"'geocoordinate':{{'latitude':{lat},'longitude':{lon}}},'range':500{totals}}}";
+
+    /// <summary>The XR bundle and Thai narration of 001_Core/Resources/XRContent put in the Storage stand-in where the bundle list points.</summary>
+    static void SeedXRContent()
+    {
+        File.Copy(Path.Combine(Resources.Root, "XRContent", "xrmode.json"), StandInData.StorageFile(Bucket, "xrmode"));
+        File.Copy(Path.Combine(Resources.Root, "XRContent", "narration_th.wav"), StandInData.StorageFile(Bucket, "xrcontent/narration_th.wav"));
+    }
+
+    static bool Logged(string text) => EngineHost.Log.Any(l => l.Contains(text));
+
+    [Fact]
+    public void J17_Notification_FadesInStaysFadesOutAndIsReturned()
+    {
+        Load("Main");
+        NotificationSystem.Instance.PushNotification("Saved");
+        NotificationSystem.Instance.PushNotification("Posted");
+        EngineHost.Frame();
+        var shown = EngineHost.AllGameObjects().Select(g => g.GetComponent<NotificationObject>())
+            .Where(n => n != null && n.gameObject.activeInHierarchy).ToList();
+        Assert.Equal(new[] { "Saved", "Posted" }, shown.Select(n => n.Text.text));
+        var note = shown[1];
+        Assert.Equal(note.transform.parent.childCount - 1, note.transform.GetSiblingIndex());
+        Assert.InRange(note.CanvasGroup.alpha, 0.01f, 0.5f);
+        EngineHost.Frames(30);
+        Assert.Equal(1f, note.CanvasGroup.alpha);
+        EngineHost.Frames(45);
+        Assert.InRange(note.CanvasGroup.alpha, 0.01f, 0.99f);
+        RunUntil(() => !note.gameObject.activeSelf, 60);
+        Assert.Equal(string.Empty, note.Text.text);
+    }
+
+    [Fact]
+    public void J18_ImageViewer_OpensPinchZoomsAndDoubleTapTogglesFitAndExpand()
+    {
+        Load("Main");
+        var viewer = ImageViewerDisplayer.Instance;
+        var texture = new Texture2D(200, 100);
+        viewer.Open(texture);
+        EngineHost.Frame();
+        var image = Field<RawImageLoader>(viewer, "_image");
+        Assert.True(Field<RectTransform>(viewer, "_content").gameObject.activeInHierarchy);
+        Assert.Same(texture, image.Image.texture);
+
+        TouchHost.Pinch(30);
+        Assert.Equal(1f + 30 * EngineHost.DeltaTime, image.transform.localScale.x, 3);
+        TouchHost.DoubleTap(10, 10);
+        Assert.Equal(Vector3.one, image.transform.localScale);
+        TouchHost.DoubleTap(10, 10);
+        Assert.True(image.transform.localScale.x > 1.5f, "expanded scale " + image.transform.localScale);
+    }
+
+    [Fact]
+    public void J19_ARModeSelection_WarnsAndDisablesWhatTheDeviceLacks()
+    {
+        Load("XRScene");
+        var selection = Find<ARSelectionModeDisplayer>();
+        DeviceHost.GpsOff();
+        selection.Open();
+        Assert.Contains("Gyroscope", selection.WarningText.text);
+        Assert.Contains("GPS", selection.WarningText.text);
+        Assert.False(selection.ScanGPSButton.interactable);
+        Assert.False(selection.PreviewGPSButton.interactable);
+
+        DeviceHost.SetGyro(true);
+        DeviceHost.SetGps(13.75, 100.5);
+        selection.Open();
+        Assert.Equal(string.Empty, selection.WarningText.text.Trim());
+        Assert.True(selection.ScanGPSButton.interactable && selection.PreviewGPSButton.interactable);
+    }
+
+    /// <summary>Active tags' names in order of height (nearest lowest).</summary>
+    static string[] Tags() => EngineHost.AllGameObjects().Select(g => g.GetComponent<ARLocationButton>())
+        .Where(b => b != null && b.gameObject.activeInHierarchy && b.name.StartsWith("[Tag]"))
+        .OrderBy(b => b.transform.position.y).Select(b => b.GetComponentInChildren<Text>().text).ToArray();
+
+    [Fact]
+    public void J20_GpsScan_TagsSitesWithin500mByDistance_FixedPositionToo_TapShowsSite()
+    {
+        // Two sites ~330 m east and ~110 m north of the phone, one 700 km away beside the preview's fixed position.
+        SeedDatabase("{'locations':{'E':" + Site("East", 13.75, 100.503) + ",'N':" + Site("North", 13.751, 100.5)
+            + ",'H':" + Site("Hill", 19.1637, 99.9002) + "}}");
+        SeedXRContent();
+        DeviceHost.SetGyro(true);
+        DeviceHost.SetGps(13.75, 100.5);
+        Load("Main");
+        Load("XRScene");
+        var selection = Find<ARSelectionModeDisplayer>();
+
+        selection.ScanGPSButton.onClick.Invoke();
+        RunUntil(() => Tags().Length > 0);
+        Assert.Equal(new[] { "North", "East" }, Tags());
+        var east = Find<ARLocationButton>(b => b.gameObject.activeInHierarchy && b.GetComponentInChildren<Text>().text == "East");
+        // East lies along +x of the map (bearing 90°): x = 10 + cos(angle) * distance.
+        Assert.InRange(east.transform.position.x - 10, 300, 340);
+
+        selection.PreviewGPSButton.onClick.Invoke();
+        RunUntil(() => Tags().SequenceEqual(new[] { "Hill" }));
+
+        Find<ARLocationButton>(b => b.gameObject.activeInHierarchy).GetComponentInChildren<Button>().onClick.Invoke();
+        var display = Find<XRObjectDisplayer>();
+        RunUntil(() => display.ObjectName.text == "Hill");
+    }
+
+    [Fact]
+    public void J21_XRContent_VideoSpriteAndModel_WithNarrationInTheLanguage()
+    {
+        SeedDatabase("{'locations':{'site-video':" + Site("Video", 13.75, 100.5) + ",'site-sprite':" + Site("Sprite", 13.75, 100.5)
+            + ",'site-model':" + Site("Boat", 13.75, 100.5) + "}}");
+        SeedXRContent();
+        Load("XRScene");
+        var display = Find<XRObjectDisplayer>();
+        var ar = ControllerBase<ARController>.Controller;
+
+        ar.ActiveXRObject("site-video");
+        RunUntil(() => display.ObjectName.text == "Video");
+        Assert.True(display.VideoPlane.enabled);
+        Assert.True(display.VideoPlayer.isPlaying);
+        display.PlayButton.onClick.Invoke();          // Thai (language code 0): narration_th
+        RunUntil(() => display.AudioSource.isPlaying);
+        Assert.Equal("narration_th", display.AudioSource.clip.name);
+        Assert.True(display.StopButton.gameObject.activeSelf);
+
+        ar.ActiveXRObject("site-sprite");
+        RunUntil(() => display.ObjectName.text == "Sprite");
+        Assert.False(display.VideoPlane.enabled);
+        var sprite = display.XRSpriteRender;
+        Assert.True(sprite.gameObject.activeInHierarchy);
+        EngineHost.Log.Clear();
+        TouchHost.TouchDown(0, 0, -270, 0);           // drag: 270° of 360 with 4 pictures shows picture 3
+        TouchHost.Pinch(30);
+        EngineHost.Frame();
+        Assert.Equal("index = 3", EngineHost.Log.Last(l => l.StartsWith("index")));
+        Assert.Equal(2f, Field<RawImage>(sprite, "TargetRender").transform.localScale.x, 3);
+
+        MultiLanguageString.LanguageCode = 1;         // English narration is not stored: stays on Play
+        ar.ActiveXRObject("site-model");
+        RunUntil(() => display.ObjectName.text == "Boat");
+        Assert.False(sprite.gameObject.activeInHierarchy);
+        Assert.True(display.Water.activeSelf);
+        Assert.Contains(EngineHost.AllGameObjects(), g => g.activeInHierarchy && g.GetComponent<ModelObject>() != null);
+        display.PlayButton.onClick.Invoke();
+        EngineHost.Frames(10);
+        Assert.True(display.PlayButton.gameObject.activeSelf);
+        Assert.False(display.AudioSource.isPlaying);
+    }
+
+    [Fact]
+    public void J22_MarkerScan_MarkerInViewShowsItsSite()
+    {
+        SeedDatabase("{'locations':{'site-video':" + Site("Video", 13.75, 100.5) + "}}");
+        SeedXRContent();
+        Load("XRScene");
+        var target = EngineHost.AllGameObjects().Select(g => g.GetComponent<ImageTargetBehaviour>()).FirstOrDefault(t => t != null);
+        if (target == null)
+        {
+            // The scene's image target for the site's marker (a Vuforia target named after the site).
+            var go = new GameObject("ImageTarget", typeof(ImageTargetBehaviour), typeof(MarkerXR));
+            go.GetComponent<ImageTargetBehaviour>().TrackableName = "site-video";
+        }
+        var display = Find<XRObjectDisplayer>();
+        MarkerHost.Show("site-video");                // tracking is off until the marker mode starts
+        EngineHost.Frames(10);
+        Assert.NotEqual("Video", display.ObjectName.text);
+        MarkerHost.Hide("site-video");
+
+        Find<ARSelectionModeDisplayer>().ScanMarkerButton.onClick.Invoke();
+        Assert.True(Find<ARView>().ScanningMarker.gameObject.activeInHierarchy);
+        MarkerHost.Show("site-video");
+        RunUntil(() => display.ObjectName.text == "Video");
+        Assert.True(display.VideoPlayer.isPlaying);
+    }
+
+    [Fact]
+    public void J23_ARCamera_SwitchFrontBack_TapFocus_GyroAndTouchControl()
+    {
+        DeviceHost.SetGyro(true);
+        Load("XRScene");
+        var view = Find<ARView>();
+        var front = Field<WebcamRenderTexture>(view, "_frontCameraRender");
+        view.SwitchCamera();
+        Assert.True(front.gameObject.activeSelf && front.IsFrontFace);
+        Assert.False(VuforiaHost.CameraStarted);
+        view.SwitchCamera();
+        Assert.False(front.gameObject.activeSelf);
+        Assert.Equal("CAMERA_BACK", VuforiaHost.CameraDirection);
+        Assert.True(VuforiaHost.CameraStarted && VuforiaHost.TrackerActive);
+
+        VuforiaHost.SupportFocusMode("FOCUS_MODE_NORMAL", false);
+        TouchHost.Tap(500, 900);
+        Assert.Equal("FOCUS_MODE_TRIGGERAUTO", VuforiaHost.FocusMode);
+
+        var camera = view.ARCamera;
+        view.ModeSelection.Close();
+        Find<ARSelectionModeDisplayer>().PreviewGPSButton.onClick.Invoke();
+        DeviceHost.SetAttitude(0, 0, 90);
+        EngineHost.Frame();
+        Assert.Equal(90f, camera.localRotation.eulerAngles.x, 1);
+        Assert.NotEqual(0f, Quaternion.Angle(Quaternion.Euler(90, 0, 0), camera.localRotation));
+
+        view.ScanMarker();
+        Assert.Equal(Quaternion.identity, camera.localRotation);
+        TouchHost.TouchDown(0, 0, 100, 0);
+        EngineHost.Frame();
+        Assert.Equal(100 * view.CameraTouchControl.Speed, camera.localRotation.eulerAngles.y, 1);
+    }
+
+    [Fact]
+    public void J24_Capture_SavesRotatedScreenshot()
+    {
+        Load("XRScene");
+        var display = Find<XRObjectDisplayer>();
+        display.CaptureButton.onClick.Invoke();
+        var files = Directory.GetFiles(StandInData.PathOf("screenshots", "x")[..^1], "*.png");
+        Assert.Single(files);
+        var shot = new Texture2D(2, 2);
+        shot.LoadImage(File.ReadAllBytes(files[0]));
+        Assert.Equal((Screen.height, Screen.width), (shot.width, shot.height));
+        Assert.True(display.CaptureButton.gameObject.activeSelf);
+        Assert.True(Logged("Screenshot rotated"));
+    }
+
+    [Fact]
+    public void J25_SiteEditor_AddsSite_ResetsTotals_SignsOut()
+    {
+        SeedDatabase("{'locations':{'L1':" + Site("Old", 13, 100, ",'reviewproperty':{'reviewcount':2,'reviewsum':9,'reviewstar':4.5,'fivestar':1,'fourstar':1,'threestar':0,'twostar':0,'onestar':0}") + "}}");
+        Await(FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync("staff@mail.test", "secret12").AsPromise());
+        var editor = Add<LcoationEditor>();
+        EngineHost.Frame();
+        editor._name.text = "Wat Arun";
+        editor._description.text = "Temple of Dawn";
+        editor._range.text = "250.5";
+        editor.lat.text = "13.7437";
+        editor.logt.text = "100.4889";
+        editor.cat = Category.special;
+        editor.AddButton();
+        RunUntil(() => ((JObjectLike)DatabaseAt("locations")).Count == 2);
+        var site = ((Newtonsoft.Json.Linq.JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Value;
+        Assert.Equal("Wat Arun", (string)site["name"]["th"]);
+        Assert.Equal("special", (string)site["category"]);
+        Assert.Equal(250.5, (double)site["range"]);
+        Assert.Equal(13.7437, (double)site["geocoordinate"]["latitude"], 4);
+
+        var sites = AwaitCallback<List<Location>>(cb => DatabaseHandler.Instance.GetLocation(cb));
+        DatabaseHandler.Instance.SetDefaultDB(sites);
+        RunUntil(() => (int)DatabaseAt("locations/L1/reviewproperty/reviewcount") == 0);
+        Assert.Equal(0, (int)DatabaseAt("locations/L1/reviewproperty/fivestar"));
+
+        editor.Signout();
+        EngineHost.Frames(3);
+        Assert.Equal("Login_Scene_New", EngineHost.CurrentScene);
+        Assert.Null(FirebaseAuth.DefaultInstance.CurrentUser);
+    }
+}
