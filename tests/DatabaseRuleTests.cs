@@ -58,15 +58,10 @@ public class DatabaseRuleTests : StandInTest
     {
         SeedDatabase($"{{'locations':{{'L1':{Site(null)}}}}}");
 
-        bool ok = true;
-        List<Location> result = null;
-        bool done = false;
-        DatabaseHandler.Instance.PushReview("L1", new Review { UserID = "u1", Star = 4, Text = "x", TimeStamp = DateTime.Now },
-            (locations, success) => { result = locations; ok = success; done = true; });
-        RunUntil(() => done);
+        var (result, ok) = AwaitCallback<(List<Location>, bool)>(cb => DatabaseHandler.Instance.PushReview("L1",
+            new Review { UserID = "u1", Star = 4, Text = "x", TimeStamp = DateTime.Now }, (l, success) => cb((l, success))));
 
-        Assert.False(ok);
-        Assert.Null(result);
+        Assert.Equal((null, false), (result, ok));
         Assert.Equal(4, (int)DatabaseAt("reviews/L1/u1/star"));
         Assert.Null(DatabaseAt("locations/L1/reviewproperty"));
     }
@@ -130,7 +125,7 @@ public class DatabaseRuleTests : StandInTest
     public void UserEdit_NullKeepsOldValue_EmptyOverwrites()
     {
         SeedDatabase("{'users':{'U1':{'displayName':'Old','avatarUrl':'http://img/a.png','name':'N','surName':'S','call':'1','email':'e@x.example'}}}");
-        var old = DatabaseHandler.Instance.GetUserDataTask("U1").Result;
+        var old = AwaitTask(DatabaseHandler.Instance.GetUserDataTask("U1"));
         SignIn(old);
 
         var user = AwaitCallback<User>(cb => DatabaseHandler.Instance.EditUser(old, new User { UID = "U1", DisplayName = "New", Name = "" }, "", cb));
@@ -198,9 +193,9 @@ public class DatabaseRuleTests : StandInTest
         var comments = AwaitCallback<List<Location>>(cb => DatabaseHandler.Instance.GetComment("L1", "u1", (l, ok) => cb(l)))[0].Reviews[0].Comments;
         Assert.Equal(new[] { ("c1", false), ("c2", true) }, comments.Select(c => (c.UID, c.IsBan)));
 
-        var user = DatabaseHandler.Instance.GetUserDataTask("U1").Result;
+        var user = AwaitTask(DatabaseHandler.Instance.GetUserDataTask("U1"));
         Assert.Equal(("U1", "D", null, null, "e@x.example"), (user.UID, user.DisplayName, user.Name, user.AvatarUrl, user.Email));
-        Assert.Null(DatabaseHandler.Instance.GetUserDataTask("U2").Result);
+        Assert.Null(AwaitTask(DatabaseHandler.Instance.GetUserDataTask("U2")));
     }
 
     [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Firebase.Auth;
+using Newtonsoft.Json.Linq;
 using StandIn;
 using TMPro;
 using UnityEngine;
@@ -19,7 +20,15 @@ public class JobTests2 : StandInTest
 {
     const string Bucket = "example-project.appspot.com";
 
-    public JobTests2() => Scenes.RegisterAll();
+    public JobTests2()
+    {
+        Scenes.RegisterAll();
+        // The AR code's static caches outlive the engine reset between tests (in the app they live as long as the process).
+        foreach (var (type, name) in new[] { (typeof(UniqueBaseSystem<XRBundleDatabase>), "_instance"), (typeof(UniqueBaseSystem<SoundDatabase>), "_instance"),
+            (typeof(ControllerBase<ARController>), "_controller"), (typeof(GPSLocationView), "_objectPool") })
+            type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+        Field<Dictionary<string, ModelObject>>(null, "_modelCache", typeof(XRObjectDisplayer)).Clear();
+    }
 
     static void Load(string scene)
     {
@@ -32,8 +41,8 @@ public class JobTests2 : StandInTest
     static T Find<T>(Func<T, bool> where = null) where T : Component =>
         EngineHost.AllGameObjects().SelectMany(g => g.GetComponents<T>()).First(c => where == null || where(c));
 
-    static T Field<T>(object o, string name) =>
-        (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+    static T Field<T>(object o, string name, Type type = null) =>
+        (T)(type ?? o.GetType()).GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
 
     /// <summary>A developer component on a GameObject of its own, wired and woken as the player's "add" command does.</summary>
     static T Add<T>() where T : Component
@@ -58,6 +67,13 @@ public class JobTests2 : StandInTest
         File.Copy(Path.Combine(Resources.Root, "XRContent", "narration_th.wav"), StandInData.StorageFile(Bucket, "xrcontent/narration_th.wav"));
     }
 
+    static string CreateAccount(string email, string password)
+    {
+        var task = FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync(email, password);
+        RunUntil(() => task.IsCompleted);
+        return task.Result.UserId;
+    }
+
     static bool Logged(string text) => EngineHost.Log.Any(l => l.Contains(text));
 
     [Fact]
@@ -67,19 +83,26 @@ public class JobTests2 : StandInTest
         NotificationSystem.Instance.PushNotification("Saved");
         NotificationSystem.Instance.PushNotification("Posted");
         EngineHost.Frame();
-        var shown = EngineHost.AllGameObjects().Select(g => g.GetComponent<NotificationObject>())
-            .Where(n => n != null && n.gameObject.activeInHierarchy).ToList();
+        var shown = Shown();
         Assert.Equal(new[] { "Saved", "Posted" }, shown.Select(n => n.Text.text));
         var note = shown[1];
-        Assert.Equal(note.transform.parent.childCount - 1, note.transform.GetSiblingIndex());
         Assert.InRange(note.CanvasGroup.alpha, 0.01f, 0.5f);
         EngineHost.Frames(30);
         Assert.Equal(1f, note.CanvasGroup.alpha);
         EngineHost.Frames(45);
         Assert.InRange(note.CanvasGroup.alpha, 0.01f, 0.99f);
-        RunUntil(() => !note.gameObject.activeSelf, 60);
+        RunUntil(() => Shown().Count == 0, 60);
         Assert.Equal(string.Empty, note.Text.text);
+
+        // A returned toast is used again and drawn on top of the others.
+        NotificationSystem.Instance.PushNotification("Again");
+        EngineHost.Frame();
+        var again = Shown().Single().transform;
+        Assert.Same(again, again.parent.GetChild(again.parent.childCount - 1));
     }
+
+    static List<NotificationObject> Shown() => EngineHost.AllGameObjects().Select(g => g.GetComponent<NotificationObject>())
+        .Where(n => n != null && n.gameObject.activeInHierarchy).ToList();
 
     [Fact]
     public void J18_ImageViewer_OpensPinchZoomsAndDoubleTapTogglesFitAndExpand()
@@ -97,6 +120,7 @@ public class JobTests2 : StandInTest
         Assert.Equal(1f + 30 * EngineHost.DeltaTime, image.transform.localScale.x, 3);
         TouchHost.DoubleTap(10, 10);
         Assert.Equal(Vector3.one, image.transform.localScale);
+        EngineHost.Frame();
         TouchHost.DoubleTap(10, 10);
         Assert.True(image.transform.localScale.x > 1.5f, "expanded scale " + image.transform.localScale);
     }
@@ -202,13 +226,7 @@ public class JobTests2 : StandInTest
         SeedDatabase("{'locations':{'site-video':" + Site("Video", 13.75, 100.5) + "}}");
         SeedXRContent();
         Load("XRScene");
-        var target = EngineHost.AllGameObjects().Select(g => g.GetComponent<ImageTargetBehaviour>()).FirstOrDefault(t => t != null);
-        if (target == null)
-        {
-            // The scene's image target for the site's marker (a Vuforia target named after the site).
-            var go = new GameObject("ImageTarget", typeof(ImageTargetBehaviour), typeof(MarkerXR));
-            go.GetComponent<ImageTargetBehaviour>().TrackableName = "site-video";
-        }
+        // The scene's image target "site-video" stands for that site's printed marker.
         var display = Find<XRObjectDisplayer>();
         MarkerHost.Show("site-video");                // tracking is off until the marker mode starts
         EngineHost.Frames(10);
@@ -216,7 +234,7 @@ public class JobTests2 : StandInTest
         MarkerHost.Hide("site-video");
 
         Find<ARSelectionModeDisplayer>().ScanMarkerButton.onClick.Invoke();
-        Assert.True(Find<ARView>().ScanningMarker.gameObject.activeInHierarchy);
+        Assert.Equal(UIAbstraction.State.Open, Find<ARView>().ScanningMarker.GetState());
         MarkerHost.Show("site-video");
         RunUntil(() => display.ObjectName.text == "Video");
         Assert.True(display.VideoPlayer.isPlaying);
@@ -237,23 +255,27 @@ public class JobTests2 : StandInTest
         Assert.Equal("CAMERA_BACK", VuforiaHost.CameraDirection);
         Assert.True(VuforiaHost.CameraStarted && VuforiaHost.TrackerActive);
 
-        VuforiaHost.SupportFocusMode("FOCUS_MODE_NORMAL", false);
+        VuforiaHost.SupportFocusMode("FOCUS_MODE_TRIGGERAUTO", false);
         TouchHost.Tap(500, 900);
-        Assert.Equal("FOCUS_MODE_TRIGGERAUTO", VuforiaHost.FocusMode);
+        Assert.Equal("FOCUS_MODE_CONTINUOUSAUTO", VuforiaHost.FocusMode);
+        VuforiaHost.SupportFocusMode("FOCUS_MODE_TRIGGERAUTO", true);
+        TouchHost.Tap(500, 900);
+        Assert.Equal("FOCUS_MODE_NORMAL", VuforiaHost.FocusMode);
 
         var camera = view.ARCamera;
         view.ModeSelection.Close();
         Find<ARSelectionModeDisplayer>().PreviewGPSButton.onClick.Invoke();
-        DeviceHost.SetAttitude(0, 0, 90);
         EngineHost.Frame();
-        Assert.Equal(90f, camera.localRotation.eulerAngles.x, 1);
-        Assert.NotEqual(0f, Quaternion.Angle(Quaternion.Euler(90, 0, 0), camera.localRotation));
+        Assert.Equal(-1f, (camera.localRotation * Vector3.forward).y, 2);   // phone flat: looking down
+        DeviceHost.SetAttitude(90, 0, 0);
+        EngineHost.Frame();
+        Assert.True((camera.localRotation * Vector3.forward).y > -0.2f, "camera still looks down");
 
         view.ScanMarker();
         Assert.Equal(Quaternion.identity, camera.localRotation);
         TouchHost.TouchDown(0, 0, 100, 0);
         EngineHost.Frame();
-        Assert.Equal(100 * view.CameraTouchControl.Speed, camera.localRotation.eulerAngles.y, 1);
+        Assert.Equal(Math.Sin(100 * view.CameraTouchControl.Speed * Math.PI / 180), (camera.localRotation * Vector3.forward).x, 2);
     }
 
     [Fact]
@@ -275,7 +297,7 @@ public class JobTests2 : StandInTest
     public void J25_SiteEditor_AddsSite_ResetsTotals_SignsOut()
     {
         SeedDatabase("{'locations':{'L1':" + Site("Old", 13, 100, ",'reviewproperty':{'reviewcount':2,'reviewsum':9,'reviewstar':4.5,'fivestar':1,'fourstar':1,'threestar':0,'twostar':0,'onestar':0}") + "}}");
-        Await(FirebaseAuth.DefaultInstance.CreateUserWithEmailAndPasswordAsync("staff@mail.test", "secret12").AsPromise());
+        CreateAccount("staff@mail.test", "secret12");
         var editor = Add<LcoationEditor>();
         EngineHost.Frame();
         editor._name.text = "Wat Arun";
@@ -285,8 +307,8 @@ public class JobTests2 : StandInTest
         editor.logt.text = "100.4889";
         editor.cat = Category.special;
         editor.AddButton();
-        RunUntil(() => ((JObjectLike)DatabaseAt("locations")).Count == 2);
-        var site = ((Newtonsoft.Json.Linq.JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Value;
+        RunUntil(() => ((JObject)DatabaseAt("locations")).Count == 2);
+        var site = ((JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Value;
         Assert.Equal("Wat Arun", (string)site["name"]["th"]);
         Assert.Equal("special", (string)site["category"]);
         Assert.Equal(250.5, (double)site["range"]);
@@ -301,5 +323,188 @@ public class JobTests2 : StandInTest
         EngineHost.Frames(3);
         Assert.Equal("Login_Scene_New", EngineHost.CurrentScene);
         Assert.Null(FirebaseAuth.DefaultInstance.CurrentUser);
+    }
+
+    [Fact]
+    public void J26_DatabaseTestScreen_EveryButtonOnFirstSiteReviewAndComment()
+    {
+        // The screen's DeleteComment names these keys.
+        const string L = "-LRfl9NQyBYIsy0qnB-4", R = "-LSPd4fxsS_kXSTKQBwF", C = "-LSTCqXqaRZi0aLg2Mqe";
+        SeedDatabase("{'locations':{'" + L + "':" + Site("Wat", 13, 100, ",'reviewproperty':{'reviewcount':1,'reviewsum':4,'reviewstar':4,'fivestar':0,'fourstar':1,'threestar':0,'twostar':0,'onestar':0}") + "}," +
+            "'reviews':{'" + L + "':{'" + R + "':{'userID':'" + R + "','star':4,'text':'Lovely','timestamp':'2024-05-01T10:00:00'}}}," +
+            "'comments':{'" + L + "':{'" + R + "':{'" + C + "':{'userID':'u9','text':'Agreed','timestamp':'2024-05-02T10:00:00','is_ban':false}}}}," +
+            "'users':{'u1':{'uid':'u1','displayName':'Som','email':'som@mail.test'}}}");
+        SignIn(new User { UID = "u1", DisplayName = "Som", Email = "som@mail.test" });
+        var screen = Add<TestNewScene>();
+        RunUntil(() => Field<List<Location>>(screen, "_location") != null);
+
+        screen.GetReview();
+        RunUntil(() => Logged("Lovely"));
+        screen.GetComment();
+        RunUntil(() => Logged("Agreed"));
+        screen.PushReview();
+        RunUntil(() => ((JObject)DatabaseAt("reviews/" + L)).Count == 2 && (int)DatabaseAt($"locations/{L}/reviewproperty/reviewcount") == 2);
+        screen.PushComment();
+        RunUntil(() => ((JObject)DatabaseAt($"comments/{L}/{R}")).Count == 2);
+        screen.EditReview();
+        RunUntil(() => (string)DatabaseAt($"reviews/{L}/{R}/text") == "Edit");
+        screen.EditComment();
+        RunUntil(() => ((string)DatabaseAt($"comments/{L}/{R}/{C}/text"))?.StartsWith("Edit comment : ") == true);
+        screen.BanComment();
+        RunUntil(() => (bool?)DatabaseAt($"comments/{L}/{R}/{C}/is_ban") == true);
+        screen.EditUser();
+        RunUntil(() => (string)DatabaseAt("users/u1/displayName") == "Edit Display Name");
+        screen.DeleteComment();
+        RunUntil(() => DatabaseAt($"comments/{L}/{R}/{C}") == null);
+        screen.DeleteReview();
+        RunUntil(() => DatabaseAt($"reviews/{L}/{R}") == null && (int)DatabaseAt($"locations/{L}/reviewproperty/reviewcount") == 1);
+    }
+
+    [Fact]
+    public void J27_DeveloperComponents_CreateLoginGetAndAdd()
+    {
+        SeedDatabase("{'locations':{'L1':" + Site("Wat", 13, 100, ",'reviewproperty':{'reviewcount':0,'reviewsum':0,'reviewstar':0,'fivestar':0,'fourstar':0,'threestar':0,'twostar':0,'onestar':0}") + "}}");
+        var create = Add<CreateUser>();
+        create.Email = "dev@mail.test";
+        create.Password = "secret12";
+        create.Create();
+        RunUntil(() => Logged("Complete task"));
+        string uid = FirebaseAuth.DefaultInstance.CurrentUser.UserId;
+        Assert.Equal("dev@mail.test", (string)DatabaseAt($"users/{uid}/email"));
+        SignIn(null);
+        FirebaseAuth.DefaultInstance.SignOut();
+        create.Login();
+        RunUntil(() => User.Instance?.UID == uid);
+        Assert.True(Logged("logged in dev@mail.test"));
+
+        var getUser = Add<GetUser>();
+        getUser.UserId.text = uid;
+        EngineHost.Log.Clear();
+        getUser.Get();
+        RunUntil(() => EngineHost.Log.Contains(uid));
+        Add<GetLocation>().Get();
+        RunUntil(() => Logged("Get location success count :1"));
+
+        var addUser = Add<AddUser>();
+        addUser.Uid.text = "u2";
+        addUser.Email.text = "two@mail.test";
+        addUser.DisplayName.text = "Two";
+        addUser.AccessToken.text = "token";
+        addUser.Add();
+        RunUntil(() => (string)DatabaseAt("users/u2/email") == "two@mail.test");
+        Assert.Equal("Two", (string)DatabaseAt("users/u2/displayName"));
+
+        var addReview = Add<AddReview>();
+        addReview.LocationID.text = "L1";
+        addReview.ReviewText.text = "Quiet";
+        addReview.UserId.text = "u2";
+        addReview.Star.maxValue = 5;
+        addReview.Star.value = 4;
+        addReview.Add();
+        RunUntil(() => (int?)DatabaseAt("reviews/L1/u2/star") == 4);
+        Assert.Equal("Quiet", (string)DatabaseAt("reviews/L1/u2/text"));
+
+        var addComment = Add<AddComment>();
+        addComment.LocationID.text = "L1";
+        addComment.ReviewId.text = "u2";
+        addComment.CommentText.text = "So true";
+        addComment.UserId.text = uid;
+        addComment.Add();
+        RunUntil(() => (DatabaseAt("comments/L1/u2") as JObject)?.Count == 1);
+        Assert.Equal("So true", (string)((JObject)DatabaseAt("comments/L1/u2")).Properties().Single().Value["text"]);
+    }
+
+    [Fact]
+    public void J27_TestKeysAndDummyUser()
+    {
+        var dummy = Add<InitializeDumbUser>();
+        Assert.Equal("TEST_TEST_USER_ACCOUNT_ID_USER_ID", User.Instance.UID);
+        EngineHost.Frame();
+        Assert.Equal(User.Instance.UID, dummy.CurrentTestID);
+
+        CreateAccount("tester@mail.example", "YOUR_PASSWORD");
+        FirebaseAuth.DefaultInstance.SignOut();
+        Add<TestAuth>();
+        DeviceHost.Key("UpArrow");
+        EngineHost.Frames(3);
+        Assert.Equal("Login_Scene", EngineHost.CurrentScene);
+        RunUntil(() => FirebaseAuth.DefaultInstance.CurrentUser?.Email == "tester@mail.example", 30);
+    }
+
+    [Fact]
+    public void J28_InputComponents_KeyboardPlayerInputLocation()
+    {
+        var keyboard = Add<MobileInputKeyboard>();
+        keyboard.ShowDeviceKeyboard();
+        EngineHost.Frame();
+        Assert.True(TouchScreenKeyboard.visible);
+        Assert.Equal(TouchScreenKeyboard.area.y, keyboard.rectTransform().anchoredPosition.y);
+        DeviceHost.KeyboardDone();
+        EngineHost.Frame();
+        Assert.Equal(0f, keyboard.rectTransform().anchoredPosition.y);
+
+        var moves = new List<Vector3>();
+        Add<PlayerInput>().InputEvent += v => { if (v != Vector3.zero) moves.Add(v); };
+        DeviceHost.Touch(100, 100);
+        EngineHost.Frame();
+        DeviceHost.Drag(130, 90, 30, -10);
+        EngineHost.Frame();
+        DeviceHost.Drag(150, 80, 20, -10);
+        EngineHost.Frame();
+        Assert.Equal(new[] { new Vector3(30, -10, 0), new Vector3(20, -10, 0) }, moves);
+
+        var location = Add<LocationInput>();
+        ICoordinate changed = null;
+        location.LocationChangeEvent += c => changed = c;
+        DeviceHost.SetGps(13.75, 100.5);
+        RunUntil(() => changed != null, 120);
+        Assert.Equal(13.75f, location.LastPosition.Latitude, 3);
+        Assert.Equal(100.5f, changed.Longtitude, 3);
+    }
+
+    [Fact]
+    public void J28_DisplayComponents_DoWhatTheirCodeSays()
+    {
+        var alternate = Add<AlternateRawImage>();
+        alternate.SwitchNull = true;
+        EngineHost.Frame();
+        Assert.False(alternate.Base.enabled);
+        Assert.True(alternate.Alternative.enabled);
+        alternate.Base.texture = new Texture2D(2, 2);
+        EngineHost.Frame();
+        Assert.True(alternate.Base.enabled && !alternate.Alternative.enabled);
+
+        var stars = Add<StarRateProgression>();
+        stars.Progressbar.ProgressionImage.type = Image.Type.Filled;
+        stars.T_Value = 0.6f;
+        EngineHost.Frame();
+        Assert.Equal(0.6f, stars.Progressbar.ProgressionImage.fillAmount, 3);
+
+        var dropdown = Add<DropdownListContent>();
+        dropdown.Hide();
+        Assert.False(dropdown.gameObject.activeSelf);
+        dropdown.Show();
+        Assert.True(dropdown.gameObject.activeSelf);
+
+        var observer = Add<ObservationContentScrollRect>();
+        observer.TargetRect.content = new GameObject("Content", typeof(RectTransform)).GetComponent<RectTransform>();
+        observer.TargetRect.content.anchoredPosition = new Vector2(0, 240);
+        var seen = Vector2.zero;
+        observer.ContentMoveEvent += p => seen = p;
+        EngineHost.Frame();
+        Assert.Equal(new Vector2(0, 240), seen);
+
+        var frameRate = Add<TargetFrameRateSetup>();
+        frameRate.SetFrameRate(59.9f);
+        Assert.Equal(59, Application.targetFrameRate);
+    }
+
+    [Fact]
+    public void J28_ObjectCreation_CreatesTheBundlesObjects()
+    {
+        SeedXRContent();
+        Add<ObjectCreation>();
+        RunUntil(() => Logged("Create -> Boat(Clone)"));
+        Assert.Contains(EngineHost.AllGameObjects(), g => g.name == "Boat(Clone)" && g.activeInHierarchy && g.GetComponent<ModelObject>() != null);
     }
 }

@@ -9,15 +9,15 @@ public class SlipTests : StandInTest
     [Fact]
     public void SiteRating_IsTheAverageNotTheSum()
     {
-        // Two reviews, 4 and 2 stars: the review page shows 3, not 6.
+        // Three reviews, 5, 5 and 4 stars: the review page shows 4.67, not 14 (nor 4 or 5 rounded).
         SeedDatabase("{'locations':{'L1':{'category':'temple','name':{'th':'วัด'},'description':{'th':'ท'},'image_urls':'file:///none.png'," +
                      "'contact':{'phone':'02'},'geocoordinate':{'latitude':13.7,'longitude':100.5}," +
-                     "'reviewproperty':{'reviewcount':2,'reviewsum':6,'reviewstar':3,'fivestar':0,'fourstar':1,'threestar':0,'twostar':1,'onestar':0}}}}");
+                     "'reviewproperty':{'reviewcount':3,'reviewsum':14,'reviewstar':4.6666665,'fivestar':2,'fourstar':1,'threestar':0,'twostar':0,'onestar':0}}}}");
 
         var page = Await(LocationSystem.Instance.GetLocationReview("L1"));
 
-        Assert.Equal(3f, page.GetRating().GetTier());
-        Assert.Equal(new[] { 0, 1, 0, 1, 0 }, System.Array.ConvertAll(page.GetTierStar(), t => t.GetQuantity()));
+        Assert.Equal(4.67f, page.GetRating().GetTier(), 0.01f);
+        Assert.Equal(new[] { 0, 0, 0, 1, 2 }, System.Array.ConvertAll(page.GetTierStar(), t => t.GetQuantity()));
     }
 
     [Fact]

@@ -57,6 +57,13 @@ public abstract class StandInTest : IDisposable
         return value;
     }
 
+    /// <summary>Runs frames until the task has finished and returns its result.</summary>
+    protected static T AwaitTask<T>(System.Threading.Tasks.Task<T> task)
+    {
+        RunUntil(() => task.IsCompleted);
+        return task.Result;
+    }
+
     /// <summary>Runs frames until a callback of the project's code has fired and returns its value.</summary>
     protected static T AwaitCallback<T>(Action<Action<T>> start)
     {

@@ -18,9 +18,9 @@ public class TextRuleTests : StandInTest
     [InlineData("Email", "us er@mail.example", false)]
     [InlineData("Language", "abc123", true)]
     [InlineData("Language", "รหัส123", false)]
-    [InlineData("Symbol", "a_b", false)]
+    [InlineData("Symbol", "a-b", false)]
     [InlineData("Symbol", "ab", true)]
-    [InlineData("UserName", "a-b", false)]
+    [InlineData("UserName", "a_b", false)]
     [InlineData("MinMax", "abcdef", true)]
     [InlineData("MinMax", "abcde", false)]
     [InlineData("MinMax", "abcdefghijklm", false)]
@@ -106,11 +106,11 @@ public class TextRuleTests : StandInTest
     [Fact]
     public void JsonReaders_GiveDefaultsForMissingOrWrongTypedValues()
     {
-        var o = JObject.Parse("{'n':5,'s':'x','name':{'th':'ท','en':7},'flag':false}");
+        var o = JObject.Parse("{'n':5,'s':'x','name':{'th':'ท','en':7,'cn':'中'},'flag':false}");
         Assert.Equal(("x", null, null), (o.GetString("s"), o.GetString("n"), o.GetString("none")));
         Assert.Null(new JArray().GetString("s"));
         var name = o.GetMultiLanguageString("name");
-        Assert.Equal(("ท", null, null), (name.Th, name.En, name.Cn));
+        Assert.Equal(("ท", null, "中"), (name.Th, name.En, name.Cn));
         Assert.Null(o.GetMultiLanguageString("s"));
         Assert.Null(o.GetMultiLanguageString("none"));
         Assert.Equal((0, 0.0, 0f, 5), (o.GetInt("none"), o.GetDouble("none"), o.GetFloat("none"), o.GetInt("n")));

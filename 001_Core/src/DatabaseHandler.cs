@@ -1581,7 +1581,7 @@ public class DatabaseHandler
 
                 var rpReviewcount = prop.Value["reviewproperty"].GetInt("reviewcount");
                 var rpReviewsum = prop.Value["reviewproperty"].GetInt("reviewsum");
-                var rpReviewstar = prop.Value["reviewproperty"].GetInt("reviewstar");
+                var rpReviewstar = prop.Value["reviewproperty"].GetFloat("reviewstar");
                 var rpFivestar = prop.Value["reviewproperty"].GetInt("fivestar");
                 var rpFourstar = prop.Value["reviewproperty"].GetInt("fourstar");
                 var rpThreestar = prop.Value["reviewproperty"].GetInt("threestar");

@@ -285,7 +285,7 @@ public static class Scenes
     }
 
     /// <summary>What the scene adds beside a component: a raycaster on every canvas screen, a button on
-    /// clickable items, star buttons that rate.</summary>
+    /// clickable items, a reloader on site banners (their distance), star buttons that rate.</summary>
     static void Finish(Component c)
     {
         var go = c.gameObject;
@@ -293,6 +293,8 @@ public static class Scenes
             go.AddComponent<GraphicRaycaster>();
         if ((c is LocationBanner || c is ReviewObject || c is ImageSlot) && go.GetComponent<Button>() == null)
             go.AddComponent<Button>();
+        if (c is LocationBanner && go.GetComponent<SWork.UnityUtility.AutoReloadComponent>() == null)
+            go.AddComponent<SWork.UnityUtility.AutoReloadComponent>();
         if (c is ARLocationButton)
         {
             go.AddComponent<Canvas>();
