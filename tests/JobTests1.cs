@@ -39,7 +39,7 @@ public class JobTests1 : StandInTest
       comments: { siteA: { u1: { c1: { userID: 'u2', text: 'Agreed!', timestamp: '2024-01-03T10:00:00Z', is_ban: false } } } }
     }";
 
-    /// <summary>A fresh program: the lazy controller and system singletons of earlier tests dropped too.</summary>
+    /// <summary>A fresh program: the lazy controller and system singletons and the static banner pool of earlier tests dropped too.</summary>
     public JobTests1()
     {
         Scenes.RegisterAll();
@@ -48,6 +48,7 @@ public class JobTests1 : StandInTest
             for (var b = t.BaseType; b != null; b = b.BaseType)
                 if (b.IsGenericType && (b.GetGenericTypeDefinition() == typeof(ControllerBase<>) || b.GetGenericTypeDefinition() == typeof(UniqueBaseSystem<>)))
                     b.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == t).SetValue(null, null);
+        typeof(LocationBannerDisplayer).GetField("_pool", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
 
     // ---- helpers ----
@@ -118,6 +119,13 @@ public class JobTests1 : StandInTest
             while (!Directory.Exists(Path.Combine(d.FullName, "001_Core"))) d = d.Parent;
             return d.FullName;
         }
+    }
+
+    /// <summary>The picture at this URL was uploaded to the storage (a file in the data folder).</summary>
+    void Uploaded(string url)
+    {
+        var file = StandInData.LocalFileOf(url);
+        Assert.True(file != null && file.StartsWith(Dir) && File.Exists(file), url);
     }
 
     static void Wait(Task t) => RunUntil(() => t.IsCompleted);
@@ -252,7 +260,7 @@ public class JobTests1 : StandInTest
         RunUntil(() => EngineHost.CurrentScene == "Main");
         Assert.Equal("Kanya", (string)DatabaseAt("users/u9/displayName"));
         Assert.Equal("kanya@mail.test", (string)DatabaseAt("users/u9/email"));
-        Assert.NotEqual("", (string)DatabaseAt("users/u9/avatarUrl"));
+        Uploaded((string)DatabaseAt("users/u9/avatarUrl"));
     }
 
     [Fact]
@@ -392,7 +400,7 @@ public class JobTests1 : StandInTest
         Post("Great view", 5, true);
         Assert.Equal(2, (int)DatabaseAt("locations/siteA/reviewproperty/reviewcount"));
         var picture = (string)((JObject)DatabaseAt("reviews/siteA/u2/image_urls")).Properties().Single().Value;
-        Assert.True(File.Exists(StandInData.LocalFileOf(picture)), picture);
+        Uploaded(picture);
         Post("Crowded", 3, false);
         Assert.Equal(2, (int)DatabaseAt("locations/siteA/reviewproperty/reviewcount"));
         Assert.Equal(0, (int)DatabaseAt("locations/siteA/reviewproperty/fivestar"));
@@ -464,7 +472,7 @@ public class JobTests1 : StandInTest
         GalleryHost.Pick(Picture);
         Click(profile.EditView.SubmitButton);
         RunUntil(() => (string)DatabaseAt("users/u1/displayName") == "Malee K");
-        Assert.NotEqual("", (string)DatabaseAt("users/u1/avatarUrl"));
+        Uploaded((string)DatabaseAt("users/u1/avatarUrl"));
         var title = profile.GetComponentsInChildren<LanguageOverrideText>().First().Text;
         Assert.Equal("โปรไฟล์", title.text);
         profile.OpenLanguageSelector();
@@ -473,5 +481,6 @@ public class JobTests1 : StandInTest
         Assert.Equal("Profile", title.text);
         Click(profile.LogoutButton);
         RunUntil(() => EngineHost.CurrentScene == "Login_Scene_New");
+        Assert.Null(User.Instance);
     }
 }

@@ -58,7 +58,7 @@ public class JobTests2 : StandInTest
     static string Site(string name, double lat, double lon, string totals = "") =>
         $"{{'category':'temple','name':{{'th':'{name}','en':'{name}','cn':'{name}'}},'description':{{'th':'d','en':'d','cn':'d'}}," +
         $"'image_urls':'','contact':{{'description':'c','phone':'021234567','url':'http://site.example'}}," +
-        $"'geocoordinate':{{'latitude':{lat},'longitude':{lon}}},'range':500{totals}}}";
+        FormattableString.Invariant($"'geocoordinate':{{'latitude':{lat},'longitude':{lon}}},'range':500{totals}}}");
 
     /// <summary>The XR bundle and Thai narration of 001_Core/Resources/XRContent put in the Storage stand-in where the bundle list points.</summary>
     static void SeedXRContent()

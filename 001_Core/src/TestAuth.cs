@@ -4,8 +4,7 @@ using UnityEngine;
 using Firebase.Auth;
 
 /// <summary>
-/// Manual login test helper. Start only switches scenes, and InitializeFirebase is never called in
-/// this class, so auth is set only if that method is called.
+/// Manual login test helper. Start initializes Firebase auth, then switches scenes.
 /// </summary>
 public class TestAuth : MonoBehaviour {
     FirebaseAuth auth;
@@ -18,6 +17,7 @@ public class TestAuth : MonoBehaviour {
     protected Dictionary<string, FirebaseUser> userByAuth = new Dictionary<string, FirebaseUser> ();
 
     public void Start () {
+        InitializeFirebase ();
         UnityEngine.SceneManagement.SceneManager.LoadScene ("Login_Scene");
     }
 

@@ -108,6 +108,7 @@ public static class Scenes
         group.alpha = 0;
         group.interactable = false;
         Set(viewer, "_content", null, c => c.gameObject.SetActive(false));
+        Set(viewer, "_image", null, image => Set(viewer, "_autoFit", image.gameObject.AddComponent<AutoFitInParent>()));
         Set(viewer, "LoadingAnimationName", "Loading");
         profile.EditView.ProgressStateName = "Progress";
         new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(profile.LanguageView.Prefab.transform, false);
@@ -165,6 +166,7 @@ public static class Scenes
         On(display.PlayButton, display.PlayAudio);
         On(display.StopButton, display.StopAudio);
         On(display.CaptureButton, display.Capture);
+        display.ScreenshotManager.gameObject.AddComponent<LordaDex.Screenshot.RotateScreenshot>();
     }
 
     // ---- helpers the builders and tests share ----

@@ -5,7 +5,7 @@
 // and its "fields" filled as Resources fills asset JSON (stubs/UnityEngine/Assets/Resources.cs): a string for a
 // Sprite/Texture/AudioClip/VideoClip/TextAsset member is a URL when it contains "://" (read through
 // StandInData.LocalFileOf, e.g. a Storage download URL), else a resource path; a string for a GameObject or component
-// member names a "GameObject" asset of the same bundle. Type "GameObject" makes an inactive prefab GameObject named
+// member names a "GameObject" asset of the same bundle. Type "GameObject" makes a prefab GameObject (an asset: never awoken) named
 // "name" (kept across scene loads) whose "fields" are {"components":[{"type":"<component class>","fields":{...}}]}.
 // Assets are made on first load and shared after. Bytes that are not such JSON give no bundle (null, error logged).
 using System;
@@ -93,8 +93,7 @@ namespace UnityEngine
             if (type == typeof(GameObject))
             {
                 var go = new GameObject(name);
-                go.SetActive(false);
-                DontDestroyOnLoad(go);
+                StandIn.EngineHost.Prefab(go);
                 _made[name] = o = go;
                 foreach (var c in (e["fields"]?["components"] as JArray ?? new JArray()).OfType<JObject>())
                 {
