@@ -40,17 +40,6 @@ public class JobTests1 : StandInTest
     }";
 
     /// <summary>A fresh program: the lazy controller and system singletons and the static banner pool of earlier tests dropped too.</summary>
-    public JobTests1()
-    {
-        Scenes.RegisterAll();
-        CoreController.AllController.Clear();
-        foreach (var t in typeof(MainController).Assembly.GetTypes())
-            for (var b = t.BaseType; b != null; b = b.BaseType)
-                if (b.IsGenericType && (b.GetGenericTypeDefinition() == typeof(ControllerBase<>) || b.GetGenericTypeDefinition() == typeof(UniqueBaseSystem<>)))
-                    b.GetFields(BindingFlags.NonPublic | BindingFlags.Static).First(f => f.FieldType == t).SetValue(null, null);
-        typeof(LocationBannerDisplayer).GetField("_pool", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-    }
-
     // ---- helpers ----
 
     static void Load(string scene, int frames = 30)

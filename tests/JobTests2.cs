@@ -20,16 +20,6 @@ public class JobTests2 : StandInTest
 {
     const string Bucket = "example-project.appspot.com";
 
-    public JobTests2()
-    {
-        Scenes.RegisterAll();
-        // The AR code's static caches outlive the engine reset between tests (in the app they live as long as the process).
-        foreach (var (type, name) in new[] { (typeof(UniqueBaseSystem<XRBundleDatabase>), "_instance"), (typeof(UniqueBaseSystem<SoundDatabase>), "_instance"),
-            (typeof(ControllerBase<ARController>), "_controller"), (typeof(GPSLocationView), "_objectPool") })
-            type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        Field<Dictionary<string, ModelObject>>(null, "_modelCache", typeof(XRObjectDisplayer)).Clear();
-    }
-
     static void Load(string scene)
     {
         SceneManager.LoadScene(scene);

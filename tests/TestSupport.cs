@@ -27,9 +27,18 @@ public abstract class StandInTest : IDisposable
         MultiLanguageString.LanguageCode = 0;
         SignIn(null);
         SetStatic(typeof(DatabaseHandler), "_instance", null);
-        SetStatic(typeof(UniqueBaseSystem<LocationSystem>), "_instance", null);
         SetStatic(typeof(LocationSystem), "_isInitialize", false);
         SetStatic(typeof(LocationSystem), "_isReady", false);
+        // Controllers, systems and pools are static and outlive the engine (in the app they live as long as the process).
+        CoreController.AllController.Clear();
+        foreach (var t in typeof(MainController).Assembly.GetTypes())
+            for (var b = t.BaseType; b != null; b = b.BaseType)
+                if (b.IsGenericType && (b.GetGenericTypeDefinition() == typeof(ControllerBase<>) || b.GetGenericTypeDefinition() == typeof(UniqueBaseSystem<>)))
+                    Array.Find(b.GetFields(BindingFlags.NonPublic | BindingFlags.Static), f => f.FieldType == t).SetValue(null, null);
+        SetStatic(typeof(LocationBannerDisplayer), "_pool", null);
+        SetStatic(typeof(GPSLocationView), "_objectPool", null);
+        ((System.Collections.IDictionary)typeof(XRObjectDisplayer).GetField("_modelCache", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        Scenes.RegisterAll();
     }
 
     public void Dispose()

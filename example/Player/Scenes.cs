@@ -295,7 +295,7 @@ public static class Scenes
             go.AddComponent<GraphicRaycaster>();
         if ((c is LocationBanner || c is ReviewObject || c is ImageSlot) && go.GetComponent<Button>() == null)
             go.AddComponent<Button>();
-        if (c is LocationBanner && go.GetComponent<SWork.UnityUtility.AutoReloadComponent>() == null)
+        if (c is SWork.UnityUtility.IReload && go.GetComponent<SWork.UnityUtility.AutoReloadComponent>() == null)
             go.AddComponent<SWork.UnityUtility.AutoReloadComponent>();
         if (c is ARLocationButton)
         {
