@@ -177,9 +177,15 @@ public class JobTests1 : StandInTest
         Assert.NotNull(PopupHost.Current);
         PopupHost.Press(PopupHost.Current.ActionTitles[0]);
         login.EmailField.text = "malee@mail.test";
+        login.PasswordField.text = "secret99";
+        Click(login.Button_Login);
+        RunUntil(() => PopupHost.Current != null);     // a wrong password: the sign-in error's popup
+        PopupHost.Press(PopupHost.Current.ActionTitles[0]);
+        login.PasswordField.text = "secret12";
         Click(login.Button_Login);
         RunUntil(() => login.UI_Controller.EmailVerify.CurrentState == "EmailVerifyRtoM");
         Assert.Equal("malee@mail.test", login.UI_Controller.EmailVertifyText.text);
+        Assert.False(PopupHost.PreloaderShown);
         FirebaseHost.FollowVerificationLink("malee@mail.test");
         Click(login.Button_Login);
         RunUntil(() => login.UI_Controller.CreateUserProfile.CurrentState == "RegisterSlide");
@@ -224,8 +230,12 @@ public class JobTests1 : StandInTest
         phone.Phonenumber_Input_Field.text = "812345678";
         Click(phone.Resgister_Button);
         RunUntil(() => phone.UI_Controller.PhoneVerify.CurrentState == "PhoneVerifyRtoM");
-        string text = Outbox().Last(l => l.Contains("\t+66812345678\t")).Split('\t')[2];
-        phone.OTP_Input_Field.text = text.Split(' ')[0];
+        string code = Outbox().Last(l => l.Contains("\t+66812345678\t")).Split('\t')[2].Split(' ')[0];
+        phone.OTP_Input_Field.text = (code[0] == '1' ? "2" : "1") + code.Substring(1);
+        Click(phone.SubmitOTP_Button);
+        RunUntil(() => PopupHost.Current != null);     // a wrong code: the sign-in error's popup
+        PopupHost.Press(PopupHost.Current.ActionTitles[0]);
+        phone.OTP_Input_Field.text = code;
         Click(phone.SubmitOTP_Button);
         RunUntil(() => phone.UI_Controller.CreateUserProfile.CurrentState == "RegisterSlide");
         Assert.Equal("+66812345678", User.Instance.Call);
@@ -461,7 +471,13 @@ public class JobTests1 : StandInTest
         GalleryHost.Pick(Picture);
         Click(profile.EditView.SubmitButton);
         RunUntil(() => (string)DatabaseAt("users/u1/displayName") == "Malee K");
-        Uploaded((string)DatabaseAt("users/u1/avatarUrl"));
+        string avatar = (string)DatabaseAt("users/u1/avatarUrl");
+        Uploaded(avatar);
+        Click(profile.EditButton);                     // saved again without a new photo: the avatar stays
+        profile.EditView.InputDisplayName.text = "Malee";
+        Click(profile.EditView.SubmitButton);
+        RunUntil(() => (string)DatabaseAt("users/u1/displayName") == "Malee");
+        Assert.Equal(avatar, (string)DatabaseAt("users/u1/avatarUrl"));
         var title = profile.GetComponentsInChildren<LanguageOverrideText>().First().Text;
         Assert.Equal("โปรไฟล์", title.text);
         profile.OpenLanguageSelector();

@@ -208,6 +208,14 @@ public class JobTests2 : StandInTest
         EngineHost.Frames(10);
         Assert.True(display.PlayButton.gameObject.activeSelf);
         Assert.False(display.AudioSource.isPlaying);
+
+        ((ModelData)XRBundleDatabase.Instance.Find("site-model")).Model.Require = ModelObject.RequireExtra.Ground;
+        ar.ActiveXRObject("site-video");
+        RunUntil(() => display.ObjectName.text == "Video");
+        ar.ActiveXRObject("site-model");              // a model that stands on ground shows the ground, not the water
+        RunUntil(() => display.ObjectName.text == "Boat");
+        Assert.True(display.Ground.activeSelf);
+        Assert.False(display.Water.activeSelf);
     }
 
     [Fact]

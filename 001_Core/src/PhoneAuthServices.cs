@@ -93,8 +93,8 @@ public class PhoneAuthServices : IAuth {
         this._authPhone = Firebase.Auth.PhoneAuthProvider.GetInstance (this.auth);
 
         Debug.Log ("ID :" + _id + " VerifyCode : " + this._verifyCode);
-        // A credential left over from auto-verification takes precedence over the typed code; once
-        // set, it is never cleared here.
+        // A credential left over from auto-verification takes precedence over the typed code; it
+        // serves one sign-in attempt, so a mistyped code can be typed again.
         if (PhoneAuthServices._credential == null)
             PhoneAuthServices._credential = this._authPhone.GetCredential (PhoneAuthServices._id, this._verifyCode);
 
@@ -107,6 +107,8 @@ public class PhoneAuthServices : IAuth {
             _message = FirebaseErrorException.GetErrorMessage (ex.InnerException);
             Debug.Log ("Exception");
             return;
+        } finally {
+            PhoneAuthServices._credential = null;
         }
 
         User user = new User () {
