@@ -118,10 +118,9 @@ public class JobTests2 : StandInTest
     [Fact]
     public void J19_ARModeSelection_WarnsAndDisablesWhatTheDeviceLacks()
     {
+        DeviceHost.GpsOff();
         Load("XRScene");
         var selection = Find<ARSelectionModeDisplayer>();
-        DeviceHost.GpsOff();
-        selection.Open();
         Assert.Contains("Gyroscope", selection.WarningText.text);
         Assert.Contains("GPS", selection.WarningText.text);
         Assert.False(selection.ScanGPSButton.interactable);
@@ -129,7 +128,7 @@ public class JobTests2 : StandInTest
 
         DeviceHost.SetGyro(true);
         DeviceHost.SetGps(13.75, 100.5);
-        selection.Open();
+        Find<ARView>().BackToScanModeSelection();
         Assert.Equal(string.Empty, selection.WarningText.text.Trim());
         Assert.True(selection.ScanGPSButton.interactable && selection.PreviewGPSButton.interactable);
     }

@@ -21,6 +21,12 @@ public class SlipTests : StandInTest
     }
 
     [Fact]
+    public void SiteList_OfAnEmptyDatabase_IsEmpty()
+    {
+        Assert.Empty(Await(LocationSystem.Instance.GetLocationList()));
+    }
+
+    [Fact]
     public void LanguageChange_ReachesEveryTemplateWithOnlyTextNormal()
     {
         var noto = ScriptableObject.CreateInstance<TMP_FontAsset>();

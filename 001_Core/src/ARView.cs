@@ -94,7 +94,7 @@ public class ARView : CanvasGroupUI, IView
 
     /// <summary>
     /// Registration with the controller happens here, so View on the controller stays unset until
-    /// setup has run.
+    /// setup has run; the scan mode selection opens first.
     /// </summary>
     protected override void OnSetup()
     {
@@ -103,6 +103,7 @@ public class ARView : CanvasGroupUI, IView
 
         _controller = ControllerBase<ARController>.Controller;
         ControllerBase<ARController>.Controller.SetView(this);
+        ModeSelection.Open();
      }
 
     public void OpenHome()

@@ -38,6 +38,7 @@ public static class Commands
                 case "set": Set(arg, rest.FirstOrDefault()); break;
                 case "add": Add(words.Skip(1).ToArray()); break;
                 case "host": Host(Head(arg), Tail(arg), rest); EngineHost.Frame(); break;
+                case "show": Inspect(arg); break;
                 case "screen": Screen(); break;
                 default: Console.WriteLine("unknown command: " + words[0]); break;
             }
@@ -51,11 +52,12 @@ public static class Commands
         return !EngineHost.QuitRequested;
     }
 
-    /// <summary>A public method of an active component (a static one of a component class without one), else of a
+    /// <summary>A public method of an active (else an inactive) component (a static one of a component class without one), else of a
     /// plain class's Instance/Controller or a new instance; a delegate parameter gets a callback that prints its call.</summary>
     static void Call(string target, string name, string[] args)
     {
-        object obj = Find(target, true, c => HasMethod(c.GetType(), name));
+        // An active component first; else a hidden one (a button elsewhere may be wired to it, e.g. a list's Show).
+        object obj = Find(target, true, c => HasMethod(c.GetType(), name)) ?? Find(target, false, c => HasMethod(c.GetType(), name));
         var type = obj?.GetType() ?? TypeNamed(target);
         if (type == null)
             throw new Exception("no active " + target + " with " + name);
@@ -92,7 +94,8 @@ public static class Commands
         button.onClick.Invoke();
     }
 
-    /// <summary>Types into an input field letter by letter (each change fires onValueChanged), then ends the edit.</summary>
+    /// <summary>Types into an input field letter by letter (each change fires onValueChanged), then ends the edit;
+    /// into the Text an input field shows; or drags a slider to the value.</summary>
     static void Type(string arg, string text)
     {
         var field = Member(Head(arg), Tail(arg), true);
@@ -112,6 +115,20 @@ public static class Commands
                 input.text = text.Substring(0, i);
             input.onEndEdit.Invoke(text);
         }
+        else if (field is Text shown)
+        {
+            // The text an input field shows (a script may read the field's Text, not the field).
+            if (!shown.gameObject.activeInHierarchy)
+                throw new Exception(arg + " is not active");
+            shown.text = text;
+        }
+        else if (field is Slider slider)
+        {
+            // A slider dragged to the value.
+            if (!slider.gameObject.activeInHierarchy || !slider.IsInteractable())
+                throw new Exception(arg + " is not active or not interactable");
+            slider.value = float.Parse(text, CultureInfo.InvariantCulture);
+        }
         else
             throw new Exception(arg + " is not an input field");
     }
@@ -129,6 +146,33 @@ public static class Commands
         var v = Convert(f?.FieldType ?? p.PropertyType, value, arg);
         if (f != null) f.SetValue(c, v);
         else p.SetValue(c, v);
+    }
+
+    /// <summary>What the Inspector shows: a value of a component, active or not, down a dotted path
+    /// (X.Field.Property); an event gets a callback that prints each time it is raised.</summary>
+    static void Inspect(string arg)
+    {
+        var path = Tail(arg).Split('.');
+        bool Has(Type t, string n) => t.GetField(n, Any) != null || t.GetProperty(n, Any) != null || t.GetEvent(n, Any) != null;
+        var c = Find(Head(arg), false, x => Has(x.GetType(), path[0])) ?? throw new Exception("no " + Head(arg) + " with " + path[0]);
+        var ev = c.GetType().GetEvent(path[0], Any);
+        if (ev != null && path.Length == 1)
+        {
+            ev.AddMethod.Invoke(c, new object[] { Callback(ev.EventHandlerType, arg) });
+            Console.WriteLine("listening to " + arg);
+            return;
+        }
+        object value = c;
+        foreach (var name in path)
+        {
+            var t = value?.GetType() ?? throw new Exception(arg + ": null before " + name);
+            var f = t.GetField(name, Any);
+            var p = f == null ? t.GetProperty(name, Any) : null;
+            if (f == null && p == null)
+                throw new Exception(t.Name + " has no " + name);
+            value = f != null ? f.GetValue(value) : p.GetValue(value);
+        }
+        Console.WriteLine("= " + Show(value));
     }
 
     /// <summary>Components on one new GameObject, wired like the scenes' components, then awoken.</summary>
@@ -204,9 +248,14 @@ public static class Commands
                 TMP_InputField x => "input " + path + ": \"" + x.text + "\"" + Off(x),
                 TMP_Dropdown x => "dropdown " + path + ": " + (x.options.Count > x.value ? x.options[x.value].text : "") + " (" + x.options.Count + ")",
                 Button x => "button " + path + Off(x),
+                ModelObject x => "model " + path,
+                Camera x => "camera " + path + ": looking " + (x.transform.rotation * Vector3.forward),
+                ARLocationButton x => "tag " + path + " at " + x.transform.position,
+                UnityEngine.Video.VideoPlayer x when x.isPlaying => "video " + path + ": playing " + (x.clip != null ? x.clip.name : x.url),
+                AudioSource x when x.isPlaying => "audio " + path + ": playing " + x.clip.name,
                 Animator x when x.CurrentState != null => "panel " + path + ": " + x.CurrentState,
-                Image x when x.sprite != null => "image " + path + ": " + x.sprite.name + " " + x.sprite.rect.width + "x" + x.sprite.rect.height,
-                RawImage x when x.texture != null => "image " + path + ": " + x.texture.name + " " + x.texture.width + "x" + x.texture.height,
+                Image x when x.sprite != null => "image " + path + ": " + x.sprite.name + " " + x.sprite.rect.width + "x" + x.sprite.rect.height + Scale(t),
+                RawImage x when x.texture != null => "image " + path + ": " + x.texture.name + " " + x.texture.width + "x" + x.texture.height + Scale(t),
                 _ => null
             };
             if (line != null)
@@ -216,6 +265,11 @@ public static class Commands
         for (int i = 0; i < t.childCount; i++)
             Walk(t.GetChild(i), field);
     }
+
+    /// <summary>A zoomed picture shows its scale.</summary>
+    static string Scale(Transform t) => t.localScale.x == 1f && t.localScale.y == 1f ? string.Empty
+        : t.localScale.x == t.localScale.y ? " zoom " + t.localScale.x.ToString("0.00", CultureInfo.InvariantCulture)
+        : " scale " + new Vector2(t.localScale.x, t.localScale.y);
 
     static string Off(Selectable s) => s.IsInteractable() ? string.Empty : " (off)";
 
@@ -287,6 +341,12 @@ public static class Commands
             return Enum.Parse(t, s, true);
         if (t.IsPrimitive || t == typeof(decimal))
             return System.Convert.ChangeType(s, t, CultureInfo.InvariantCulture);
+        if (t == typeof(Vector2) || t == typeof(Vector3))
+        {
+            // "x,y" or "x,y,z"
+            var v = s.Split(',').Select(x => float.Parse(x, CultureInfo.InvariantCulture)).Concat(new[] { 0f, 0f }).ToArray();
+            return t == typeof(Vector2) ? new Vector2(v[0], v[1]) : (object)new Vector3(v[0], v[1], v[2]);
+        }
         throw new Exception("can't type a " + t.Name + " for " + what);
     }
 

@@ -107,8 +107,17 @@ public static class Scenes
         var group = profile.GetComponent<CanvasGroup>();
         group.alpha = 0;
         group.interactable = false;
-        Set(viewer, "_content", null, c => c.gameObject.SetActive(false));
-        Set(viewer, "_image", null, image => Set(viewer, "_autoFit", image.gameObject.AddComponent<AutoFitInParent>()));
+        Set(viewer, "_content", null, content =>
+        {
+            // The picture and its spinner sit in the viewer's content, which Open shows and Close hides.
+            Set(viewer, "_image", null, image =>
+            {
+                image.transform.SetParent(content.transform, false);
+                Set(viewer, "_autoFit", image.gameObject.AddComponent<AutoFitInParent>());
+            });
+            Set(viewer, "LoadingAnimation", null, spinner => spinner.transform.SetParent(content.transform, false));
+            content.gameObject.SetActive(false);
+        });
         Set(viewer, "LoadingAnimationName", "Loading");
         profile.EditView.ProgressStateName = "Progress";
         new GameObject("Text", typeof(RectTransform), typeof(Text)).transform.SetParent(profile.LanguageView.Prefab.transform, false);
@@ -152,6 +161,11 @@ public static class Scenes
         target.gameObject.AddComponent<MarkerXR>();
         WireAll();
         display.LoadButton.gameObject.AddComponent<Image>();
+        // The spinners turn on the loading buttons, which show only while loading.
+        display.LoadAnimation.transform.SetParent(display.LoadButton.transform, false);
+        display.LoadingCaptureAnimation.transform.SetParent(display.LoadingCaptureButton.transform, false);
+        foreach (var button in new[] { display.LoadButton, display.StopButton, display.LoadingCaptureButton })
+            button.gameObject.SetActive(false);
         scanner.MarkerDownloaderMask = view.DownloadMarkerMask;
         foreach (var go in new[] { view.DownloadMarkerMask, display.XRSpriteRender.gameObject, display.Ground, display.Water })
             go.SetActive(false);
@@ -314,9 +328,11 @@ public static class Scenes
 
     static bool IsReference(Type t) => typeof(Component).IsAssignableFrom(t) || t == typeof(GameObject);
 
-    /// <summary>Fields of the project's own classes are followed; of the engine's only an input field's texts.</summary>
+    /// <summary>Fields of the project's own classes are followed; of the engine's only an input field's texts, a dropdown's
+    /// and a scroll view's content.</summary>
     static bool Own(Type t) => t.Assembly == typeof(MainController).Assembly
-        || typeof(TMP_InputField).IsAssignableFrom(t) || typeof(InputField).IsAssignableFrom(t) || typeof(TMP_Dropdown).IsAssignableFrom(t);
+        || typeof(TMP_InputField).IsAssignableFrom(t) || typeof(InputField).IsAssignableFrom(t) || typeof(TMP_Dropdown).IsAssignableFrom(t)
+        || typeof(ScrollRect).IsAssignableFrom(t);
 
     static Type Concrete(Type t, Component owner)
     {

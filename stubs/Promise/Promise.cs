@@ -33,9 +33,6 @@ namespace RSG
         private List<Action> _callbacks = new List<Action>();
         private List<Action<float>> _progress = new List<Action<float>>();
 
-        /// <summary>Raised by Done for a rejection no Catch handled (it is also logged).</summary>
-        public static event Action<Exception> UnhandledException;
-
         internal void Settle(Exception error)
         {
             if (_settled) throw new InvalidOperationException("Attempt to settle a promise that is already " + (_error == null ? "resolved" : "rejected"));
@@ -89,11 +86,8 @@ namespace RSG
         /// <summary>Settles this promise as the returned one settles.</summary>
         internal void Follow(IPromise source) => source.Then(() => Settle(null)).Catch(Reject);
 
-        internal static void Unhandled(Exception ex)
-        {
-            UnhandledException?.Invoke(ex);
-            UnityEngine.Debug.LogException(ex);
-        }
+        /// <summary>Done logs a rejection no Catch handled.</summary>
+        internal static void Unhandled(Exception ex) => UnityEngine.Debug.LogException(ex);
     }
 
     public class Promise : PromiseBase, IPromise

@@ -34,45 +34,20 @@ namespace UnityEngine.UI
 
     public class InputField : Selectable
     {
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
         public SubmitEvent onEndEdit = new SubmitEvent();
         public Graphic placeholder;
         private string _text = "";
 
-        /// <summary>Setting a different text, from code or typing, fires onValueChanged.</summary>
-        public string text
-        {
-            get => _text;
-            set
-            {
-                value ??= "";
-                if (value == _text) return;
-                _text = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        public string text { get => _text; set => _text = value ?? ""; }
     }
 
     public class Slider : Selectable
     {
-        [Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        public float minValue = 0f, maxValue = 1f;
+        public float maxValue = 1f;
         private float _value;
 
-        /// <summary>Clamped to [minValue, maxValue]; a change fires onValueChanged.</summary>
-        public float value
-        {
-            get => _value;
-            set
-            {
-                value = Mathf.Clamp(value, minValue, maxValue);
-                if (value == _value) return;
-                _value = value;
-                onValueChanged.Invoke(value);
-            }
-        }
+        /// <summary>Clamped to [0, maxValue].</summary>
+        public float value { get => _value; set => _value = Mathf.Clamp(value, 0f, maxValue); }
     }
 }

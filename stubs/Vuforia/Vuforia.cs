@@ -50,8 +50,6 @@ namespace Vuforia
             return true;
         }
 
-        public CameraDirection GetCameraDirection() => Direction;
-
         /// <summary>False while the camera is not initialised or the device lacks the mode.</summary>
         public bool SetFocusMode(FocusMode mode)
         {

@@ -10,7 +10,6 @@
 // Assets are made on first load and shared after. Bytes that are not such JSON give no bundle (null, error logged).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 
@@ -22,8 +21,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Object> _made = new Dictionary<string, Object>();
 
         private AssetBundle(List<JObject> entries) { _entries = entries; }
-
-        public static AssetBundle LoadFromFile(string path) => File.Exists(path) ? LoadFromMemory(File.ReadAllBytes(path)) : Fail("Unable to open archive file: " + path);
 
         public static AssetBundle LoadFromMemory(byte[] binary)
         {
@@ -45,23 +42,14 @@ namespace UnityEngine
 
         public string[] GetAllAssetNames() => _entries.Select(e => (string)e["name"]).ToArray();
 
-        public T LoadAsset<T>(string name) where T : Object => LoadAsset(name, typeof(T)) as T;
-        public Object LoadAsset(string name, Type type)
+        private Object LoadAsset(string name, Type type)
         {
             var e = _entries.FirstOrDefault(x => string.Equals((string)x["name"], name, StringComparison.OrdinalIgnoreCase));
             return e != null && type.IsAssignableFrom(TypeOf(e)) ? Make(e) : null;
         }
 
         public T[] LoadAllAssets<T>() where T : Object => LoadAllAssets(typeof(T)).Cast<T>().ToArray();
-        public Object[] LoadAllAssets(Type type) => _entries.Where(e => type.IsAssignableFrom(TypeOf(e))).Select(Make).Where(o => o != null).ToArray();
-        public Object[] LoadAllAssets() => LoadAllAssets(typeof(Object));
-
-        public void Unload(bool unloadAllLoadedObjects)
-        {
-            if (unloadAllLoadedObjects) foreach (var o in _made.Values) if (o) DestroyImmediate(o);
-            _made.Clear();
-            Destroy(this);
-        }
+        private Object[] LoadAllAssets(Type type) => _entries.Where(e => type.IsAssignableFrom(TypeOf(e))).Select(Make).Where(o => o != null).ToArray();
 
         private static Type TypeOf(JObject e)
         {
@@ -117,7 +105,7 @@ namespace UnityEngine
         private Object Resolve(string value, Type type)
         {
             if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return AssetJson.Reference(value, type);
-            var go = LoadAsset<GameObject>(value);
+            var go = LoadAsset(value, typeof(GameObject)) as GameObject;
             return go == null || type == typeof(GameObject) ? go : go.GetComponent(type);
         }
     }

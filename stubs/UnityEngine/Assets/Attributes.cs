@@ -10,13 +10,13 @@ namespace UnityEngine
     public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
-    public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute(float height = 8) { this.height = height; } }
+    public class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
 
     [AttributeUsage(AttributeTargets.Field)]
-    public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
 
     /// <summary>Read by the engine when a component is added: the listed types are added first.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -56,8 +56,6 @@ namespace UnityEngine
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-    public enum LocationServiceStatus { Stopped, Initializing, Running, Failed }
-    public enum ScreenOrientation { Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4 }
 }
 
 namespace UnityEngine.Serialization

@@ -11,52 +11,38 @@ namespace UnityEngine
     public static partial class Application
     {
         public static NetworkReachability internetReachability => DeviceHost.Reachability;
-        public static SystemLanguage systemLanguage => DeviceHost.Language;
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
-        public int tapCount { get; set; }
     }
 
     public struct LocationInfo
     {
         public float latitude { get; internal set; }
         public float longitude { get; internal set; }
-        public float altitude { get; internal set; }
-        public float horizontalAccuracy { get; internal set; }
-        public double timestamp { get; internal set; }
     }
 
     public class LocationService
     {
         private bool _started;
-        public bool isEnabledByUser => DeviceHost.GpsOn;
-        public LocationServiceStatus status => !_started ? LocationServiceStatus.Stopped : !DeviceHost.GpsOn ? LocationServiceStatus.Failed
-            : DeviceHost.Fix.HasValue ? LocationServiceStatus.Running : LocationServiceStatus.Initializing;
-        public LocationInfo lastData => status == LocationServiceStatus.Running ? DeviceHost.Fix.Value : default;
+        public LocationInfo lastData => _started && DeviceHost.GpsOn && DeviceHost.Fix.HasValue ? DeviceHost.Fix.Value : default;
         public void Start() => _started = true;
-        public void Start(float desiredAccuracyInMeters, float updateDistanceInMeters = 10f) => _started = true;
-        public void Stop() => _started = false;
     }
 
     public class Gyroscope
     {
         public bool enabled { get; set; }
         public Quaternion attitude => DeviceHost.GyroSupported && enabled ? DeviceHost.Attitude : Quaternion.identity;
-        public Vector3 rotationRate => Vector3.zero;
-        public Vector3 rotationRateUnbiased => Vector3.zero;
     }
 
     public static class Input
     {
-        public static bool touchSupported => true;
         public static int touchCount => DeviceHost.CurrentTouch().HasValue ? 1 : 0;
-        public static Touch[] touches => DeviceHost.CurrentTouch() is Touch t ? new[] { t } : new Touch[0];
+        private static Touch[] touches => DeviceHost.CurrentTouch() is Touch t ? new[] { t } : new Touch[0];
         public static Touch GetTouch(int index) => touches[index];
 
         // The screen's touch is also mouse button 0, as on a phone.
@@ -65,11 +51,9 @@ namespace UnityEngine
         public static bool GetMouseButtonDown(int button) => button == 0 && DeviceHost.CurrentTouch()?.phase == TouchPhase.Began;
         public static bool GetMouseButtonUp(int button) => button == 0 && DeviceHost.CurrentTouch()?.phase == TouchPhase.Ended;
 
-        public static bool GetKey(KeyCode key) => DeviceHost.KeyIs(key, 0);
+        private static bool GetKey(KeyCode key) => DeviceHost.KeyIs(key, 0);
         public static bool GetKeyDown(KeyCode key) => DeviceHost.KeyIs(key, 0);
-        public static bool GetKeyUp(KeyCode key) => DeviceHost.KeyIs(key, 1);
 
-        public static float GetAxis(string axisName) => GetAxisRaw(axisName);
         public static float GetAxisRaw(string axisName)
         {
             if (axisName == "Horizontal") return (GetKey(KeyCode.RightArrow) || GetKey(KeyCode.D) ? 1 : 0) - (GetKey(KeyCode.LeftArrow) || GetKey(KeyCode.A) ? 1 : 0);
@@ -87,11 +71,9 @@ namespace UnityEngine
         public static bool supportsLocationService => DeviceHost.GpsOn;
     }
 
-    /// <summary>On-screen keyboard; the host types into the one opened last (DeviceHost.KeyboardType/KeyboardDone).</summary>
+    /// <summary>On-screen keyboard; DeviceHost.KeyboardDone closes the one opened last.</summary>
     public class TouchScreenKeyboard
     {
-        public enum Status { Visible, Done, Canceled, LostFocus }
-
         internal static TouchScreenKeyboard Current;
         public static bool isSupported => true;
         public static bool hideInput { get; set; }
@@ -99,18 +81,12 @@ namespace UnityEngine
         /// <summary>Screen pixels the keyboard covers: the lower 40% of the screen, measured from the top.</summary>
         public static Rect area => visible ? new Rect(0, Screen.height * 0.6f, Screen.width, Screen.height * 0.4f) : new Rect();
 
-        private string _text;
-        public string text { get => _text; set => _text = characterLimit > 0 && value != null && value.Length > characterLimit ? value.Substring(0, characterLimit) : value; }
-        public bool active { get; set; } = true;
-        public Status status { get; internal set; }
-        public bool done => status == Status.Done;
-        public TouchScreenKeyboardType type { get; private set; }
-        public int characterLimit { get; set; }
+        internal bool active = true;
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType = TouchScreenKeyboardType.Default, bool autocorrection = true,
             bool multiline = false, bool secure = false, bool alert = false, string textPlaceholder = "", int characterLimit = 0)
         {
-            Current = new TouchScreenKeyboard { type = keyboardType, characterLimit = characterLimit, text = text };
+            Current = new TouchScreenKeyboard();
             Debug.Log("Keyboard opened (" + keyboardType + ")");
             return Current;
         }
@@ -127,16 +103,9 @@ namespace UnityEngine
         private static T Get<T>(string key, T defaultValue, JTokenType type) => Data[key] is JToken v && v.Type == type ? v.Value<T>() : defaultValue;
         private static void Set(string key, JToken value) { Data[key] = value; Save(); }
 
-        public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
         public static void SetString(string key, string value) => Set(key, value);
-        public static int GetInt(string key, int defaultValue = 0) => Get(key, defaultValue, JTokenType.Integer);
-        public static float GetFloat(string key, float defaultValue = 0f) => Get(key, defaultValue, JTokenType.Float);
         public static string GetString(string key, string defaultValue = "") => Get(key, defaultValue, JTokenType.String);
-        public static bool HasKey(string key) => Data.ContainsKey(key);
-        public static void DeleteKey(string key) { Data.Remove(key); Save(); }
-        public static void DeleteAll() { Data.RemoveAll(); Save(); }
-        public static void Save() => File.WriteAllText(FilePath, Data.ToString());
+        private static void Save() => File.WriteAllText(FilePath, Data.ToString());
     }
 }
 
@@ -149,13 +118,13 @@ namespace StandIn
         static partial void ResetAssets() => DeviceHost.ResetDevice();
     }
 
-    /// <summary>The phone the app runs on: network, language, GPS, gyroscope, touch, keys, keyboard, cameras, screen.
-    /// Files in StandInData.Dir give the defaults: "reachability" (none|wifi|carrier; default wifi) and "language"
-    /// (a SystemLanguage name; default English). A fresh device (ResetDevice, also on a new StandInData.Dir) has no
+    /// <summary>The phone the app runs on: network, GPS, gyroscope, touch, keys, keyboard, cameras, screen.
+    /// Files in StandInData.Dir give the default "reachability" (none|wifi|carrier;
+    /// default wifi). A fresh device (ResetDevice, also on a new StandInData.Dir) has no
     /// GPS fix, no gyroscope, a back and a front camera, a 1080x1920 screen and no touch.</summary>
     public static class DeviceHost
     {
-        private static string _reachability, _language;
+        private static string _reachability;
         private static Touch? _touch;
         private static int _touchFrame, _keyFrame;
         private static KeyCode _key;
@@ -177,7 +146,7 @@ namespace StandIn
 
         public static void ResetDevice()
         {
-            _reachability = _language = null;
+            _reachability = null;
             _touch = null;
             _touchFrame = _keyFrame = -10;
             GpsOn = true;
@@ -212,8 +181,6 @@ namespace StandIn
             }
         }
 
-        internal static SystemLanguage Language => Enum.TryParse(Setting(_language, "language"), true, out SystemLanguage l) ? l : SystemLanguage.English;
-
         // A host call acts in the next frame the player runs (Time.frameCount + 1).
         private static int Next => Time.frameCount + 1;
 
@@ -231,17 +198,16 @@ namespace StandIn
 
         private static void SetTouch(float x, float y, float dx, float dy, TouchPhase phase)
         {
-            _touch = new Touch { position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), phase = phase, tapCount = 1 };
+            _touch = new Touch { position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), phase = phase };
             LastTouchPosition = new Vector2(x, y);
             _touchFrame = Next;
         }
 
         public static void SetReachability(string state) => _reachability = state;
-        public static void SetLanguage(string language) => _language = language;
         public static void SetGps(double lat, double lon)
         {
             GpsOn = true;
-            Fix = new LocationInfo { latitude = (float)lat, longitude = (float)lon, horizontalAccuracy = 5f, timestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 1000.0 };
+            Fix = new LocationInfo { latitude = (float)lat, longitude = (float)lon, };
         }
         /// <summary>The phone has no location service (or it is turned off): no fix, a started service fails.</summary>
         public static void GpsOff() { GpsOn = false; Fix = null; }
@@ -252,13 +218,7 @@ namespace StandIn
         public static void Drag(float x, float y, float dx, float dy) => SetTouch(x, y, dx, dy, TouchPhase.Moved);
         public static void Release() { if (CurrentTouch() is Touch t) SetTouch(t.position.x, t.position.y, 0, 0, TouchPhase.Ended); }
         public static void Key(string keyCode) { _key = Enum.Parse<KeyCode>(keyCode, true); _keyFrame = Next; }
-        public static void KeyboardType(string text) { if (TouchScreenKeyboard.visible) TouchScreenKeyboard.Current.text = text; }
-        public static void KeyboardDone()
-        {
-            if (!TouchScreenKeyboard.visible) return;
-            TouchScreenKeyboard.Current.status = TouchScreenKeyboard.Status.Done;
-            TouchScreenKeyboard.Current.active = false;
-        }
+        public static void KeyboardDone() { if (TouchScreenKeyboard.visible) TouchScreenKeyboard.Current.active = false; }
         /// <summary>The device's cameras: "name:front,name:back" (empty: none).</summary>
         public static void SetCameras(string spec)
         {

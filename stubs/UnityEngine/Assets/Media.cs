@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -31,32 +30,22 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Shared by AudioSource and VideoPlayer: a play position on Time.time.</summary>
+    /// <summary>Shared by AudioSource and VideoPlayer: a start time on Time.time.</summary>
     internal struct Playback
     {
-        private float _start, _paused;
+        private float _start;
         private bool _on;
-        public void Play() { _start = Time.time - _paused; _on = true; }
-        public void Pause() { _paused = Position(0, true); _on = false; }
-        public void Stop() { _paused = 0; _on = false; }
-        public bool Playing(double length, bool loop) => _on && (loop || length <= 0 || Time.time - _start <= length);
-        public float Position(double length, bool loop)
-        {
-            float t = _on ? Time.time - _start : _paused;
-            return loop && length > 0 ? t % (float)length : t;
-        }
+        public void Play() { _start = Time.time; _on = true; }
+        public void Stop() => _on = false;
+        public bool Playing(double length) => _on && (length <= 0 || Time.time - _start <= length);
     }
 
     public class AudioSource : Behaviour
     {
         private Playback _p;
         public AudioClip clip { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
-        public bool isPlaying => clip != null && _p.Playing(clip.length, loop);
-        public float time => clip == null ? 0 : _p.Position(clip.length, loop);
-        public void Play() { _p.Stop(); _p.Play(); }
-        public void Pause() => _p.Pause();
+        public bool isPlaying => clip != null && _p.Playing(clip.length);
+        public void Play() => _p.Play();
         public void Stop() => _p.Stop();
     }
 
@@ -64,32 +53,17 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public string CurrentState { get; private set; }
-        public readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
+        private readonly Dictionary<string, object> Parameters = new Dictionary<string, object>();
 
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => CurrentState = stateName;
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = float.NegativeInfinity) => CurrentState = "#" + stateNameHash;
         public void StopPlayback() { }
-        public void SetTrigger(string name) => Parameters[name] = true;
-        public void ResetTrigger(string name) => Parameters.Remove(name);
         public void SetBool(string name, bool value) => Parameters[name] = value;
-        public bool GetBool(string name) => Parameters.TryGetValue(name, out var v) && v is bool b && b;
-        public void SetInteger(string name, int value) => Parameters[name] = value;
         public void SetFloat(string name, float value) => Parameters[name] = value;
     }
 
     public class Camera : Behaviour
     {
-        /// <summary>The first enabled camera on an active object tagged MainCamera, else the first enabled one.</summary>
-        public static Camera main
-        {
-            get
-            {
-                var all = FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray();
-                return all.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? all.FirstOrDefault();
-            }
-        }
-
-        public float fieldOfView { get; set; } = 60f;
         public RenderTexture targetTexture { get; set; }
     }
 
@@ -102,21 +76,18 @@ namespace UnityEngine
     {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public class CanvasRenderer : Component
     {
         private float _alpha = 1f;
         public void SetAlpha(float alpha) => _alpha = alpha;
-        public float GetAlpha() => _alpha;
     }
 
     public static class Screen
     {
         public static int width => StandIn.DeviceHost.ScreenWidth;
         public static int height => StandIn.DeviceHost.ScreenHeight;
-        public static ScreenOrientation orientation => height >= width ? ScreenOrientation.Portrait : ScreenOrientation.LandscapeLeft;
     }
 }
 
@@ -138,12 +109,10 @@ namespace UnityEngine.Video
         public VideoSource source { get => _source; set { _source = value; isPrepared = false; } }
         public VideoClip clip { get => _clip; set { _clip = value; isPrepared = false; } }
         public string url { get => _url; set { _url = value; isPrepared = false; } }
-        public bool isLooping { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public bool isPrepared { get; private set; }
-        public double length => source == VideoSource.VideoClip && clip != null ? clip.length : 0;
-        public bool isPlaying => isPrepared && _p.Playing(length, isLooping);
-        public double time => _p.Position(length, isLooping);
+        private bool isPrepared;
+        private double length => source == VideoSource.VideoClip && clip != null ? clip.length : 0;
+        public bool isPlaying => isPrepared && _p.Playing(length);
 
         /// <summary>Ready when the clip is set, or the url's file (StandInData.LocalFileOf) exists; else an error is logged.</summary>
         public void Prepare()
@@ -154,7 +123,6 @@ namespace UnityEngine.Video
         }
 
         public void Play() { if (!isPrepared) Prepare(); if (isPrepared) _p.Play(); }
-        public void Pause() => _p.Pause();
         public void Stop() { _p.Stop(); isPrepared = false; }
     }
 }

@@ -102,7 +102,7 @@ namespace UnityEngine
                 var tex = new Texture2D(2, 2);
                 if (!tex.LoadImage(bytes)) return null;
                 tex.name = name;
-                o = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f)) : tex;
+                o = type == typeof(Sprite) ? Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height)) : tex;
             }
             else if (type == typeof(AudioClip)) o = AudioClip.FromFile(name, bytes);
             else if (type == typeof(Video.VideoClip)) o = new Video.VideoClip();

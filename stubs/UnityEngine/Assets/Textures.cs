@@ -28,17 +28,7 @@ namespace UnityEngine
         private int Index(int x, int y) => Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
         public Color GetPixel(int x, int y) => _pixels.Length == 0 ? default : _pixels[Index(x, y)];
         public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) _pixels[y * width + x] = color; }
-        public Color[] GetPixels() => (Color[])_pixels.Clone();
-        public void SetPixels(Color[] colors) => Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length));
         public void Apply() { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-
-        /// <summary>Reads the screen into the texture: there is no rendered screen here, so it is black.</summary>
-        public void ReadPixels(Rect source, int destX, int destY)
-        {
-            for (int y = 0; y < (int)source.height; y++)
-                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
-        }
 
         /// <summary>Replaces size and pixels with a decoded PNG or JPG; false if the bytes are no image.</summary>
         public bool LoadImage(byte[] data)
@@ -86,13 +76,8 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-        }
+        internal static Sprite Create(Texture2D texture, Rect rect) => new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" };
     }
 
     public struct WebCamDevice

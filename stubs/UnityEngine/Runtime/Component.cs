@@ -14,26 +14,13 @@ namespace UnityEngine
         public Transform transform => _gameObject?.transform;
         public override string name { get => _gameObject?.name ?? base.name; set { if (_gameObject is null) base.name = value; else _gameObject.name = value; } }
 
-        public string tag { get => _gameObject.tag; set => _gameObject.tag = value; }
-        public bool CompareTag(string t) => _gameObject.CompareTag(t);
-
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
         public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-        public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => _gameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => _gameObject.GetComponentInParent<T>(includeInactive);
-
-        public void SendMessage(string methodName) => _gameObject.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => _gameObject.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _gameObject.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => _gameObject.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => _gameObject.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => _gameObject.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component

@@ -40,11 +40,6 @@ namespace UnityEngine
     /// <summary>A background operation; a coroutine yielding it resumes once isDone.</summary>
     public class AsyncOperation : YieldInstruction
     {
-        private bool _isDone;
-
-        public virtual bool isDone => _isDone;
-        public virtual float progress => _isDone ? 1f : 0f;
-        /// <summary>Marks the operation done (called by the stand-ins that run it).</summary>
-        internal void Complete() => _isDone = true;
+        internal bool isDone;
     }
 }

@@ -17,7 +17,7 @@ namespace StandIn
         public static bool QuitRequested { get; set; }
         /// <summary>Lines written by Debug.Log*, Application.OpenURL/Quit and the stand-ins, in order.</summary>
         public static List<string> Log { get; } = new List<string>();
-        public static string CurrentScene => Engine.ActiveScene.name;
+        public static string CurrentScene => Engine.ActiveScene;
 
         /// <summary>A fresh engine: objects, time, queues, log and device state cleared; scene builders kept.</summary>
         public static void Reset()

@@ -12,7 +12,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         internal bool _dontDestroyOnLoad, _asset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -23,8 +22,6 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
         public Transform transform => (Transform)_components[0];
-        public string tag { get; set; } = "Untagged";
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => !_destroyed && _activeSelf && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
 
@@ -42,20 +39,11 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public Component GetComponent(Type type) => _components.FirstOrDefault(c => type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => _components.OfType<T>().ToArray();
-        public Component[] GetComponents(Type type) => _components.Where(type.IsInstanceOfType).ToArray();
 
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
         public T GetComponentInChildren<T>(bool includeInactive) => Engine.Children(this, includeInactive).SelectMany(g => g._components).OfType<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive) => Engine.Children(this, includeInactive).SelectMany(g => g._components).OfType<T>().ToArray();
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-        public T GetComponentInParent<T>(bool includeInactive) => Engine.Parents(this, includeInactive).SelectMany(g => g._components).OfType<T>().FirstOrDefault();
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.SendMessage(new[] { this }, methodName, value, options);
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => Engine.SendMessage(Engine.Children(this, false), methodName, parameter, options);
     }
 }

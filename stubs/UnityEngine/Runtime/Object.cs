@@ -18,7 +18,6 @@ namespace UnityEngine
         internal void NewIdentity() { _id = System.Threading.Interlocked.Increment(ref _nextId); Engine.Register(this); }
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
-        public int GetInstanceID() => _id;
 
         public static bool operator ==(Object a, Object b)
         {

@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine (engine runtime): not Unity's code; written from the callers.
 // Time, Debug, Application and SceneManagement on the stand-in's player loop.
 using System;
-using System.IO;
 using StandIn;
 
 namespace UnityEngine
@@ -31,10 +30,6 @@ namespace UnityEngine
     public static partial class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static string persistentDataPath
-        {
-            get { var p = Path.Combine(StandInData.Dir, "persistent"); Directory.CreateDirectory(p); return p; }
-        }
         public static void OpenURL(string url) => EngineHost.Write("OpenURL " + url);
         public static void Quit()
         {
@@ -47,16 +42,9 @@ namespace UnityEngine
 namespace UnityEngine.SceneManagement
 {
 
-    public struct Scene
-    {
-        public string name { get; internal set; }
-        public int buildIndex { get; internal set; }
-    }
-
     public static class SceneManager
     {
 
-        public static Scene GetActiveScene() => Engine.ActiveScene;
         public static void LoadScene(string sceneName) => Engine.RequestScene(sceneName, -1);
         public static void LoadScene(int sceneBuildIndex) => Engine.RequestScene(null, sceneBuildIndex);
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.RequestScene(sceneName, -1);

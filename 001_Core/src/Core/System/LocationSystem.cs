@@ -414,7 +414,8 @@ namespace Core.System
 
             string logdata = string.Empty;
 
-            foreach (var rawData in rawLocations)
+            // An empty database gives no list at all.
+            foreach (var rawData in rawLocations ?? new List<Location>())
             {
                 // A null gallery counts as zero, so the array still has room for the main image.
                 var galleryImageCount = rawData?.Gallary?.Length ?? 0;
