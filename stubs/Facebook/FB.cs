@@ -16,19 +16,15 @@ namespace Facebook.Unity
     {
         string Error { get; }
         bool Cancelled { get; }
-        string RawResult { get; }
     }
 
-    public interface ILoginResult : IResult { AccessToken AccessToken { get; } }
-    public interface IShareResult : IResult { string PostId { get; } }
+    public interface ILoginResult : IResult { }
+    public interface IShareResult : IResult { }
 
     class FacebookResult : ILoginResult, IShareResult
     {
         public string Error { get; set; }
         public bool Cancelled { get; set; }
-        public string RawResult { get; set; }
-        public AccessToken AccessToken { get; set; }
-        public string PostId { get; set; }
     }
 
     public class AccessToken
@@ -81,13 +77,6 @@ namespace Facebook.Unity
                 return account;
             });
             var result = new FacebookResult { Cancelled = id == null };
-            if (id == null)
-                result.RawResult = "{\"cancelled\":true}";
-            else
-            {
-                result.AccessToken = new AccessToken(token, id, perms.Values<string>().ToList());
-                result.RawResult = new JObject { ["access_token"] = token, ["user_id"] = id, ["granted_permissions"] = perms }.ToString();
-            }
             Debug.Log(id == null ? "[Facebook] login cancelled" : "[Facebook] logged in as " + id);
             callback?.Invoke(result);
         }
@@ -103,13 +92,8 @@ namespace Facebook.Unity
             FacebookDelegate<IShareResult> callback = null)
         {
             string id = FacebookHost.Edit(s => (string)s["account"], false);
-            var result = new FacebookResult { Cancelled = id == null, RawResult = "{\"cancelled\":true}" };
-            if (id != null)
-            {
-                result.PostId = id + "_" + RandomNumberGenerator.GetInt32(1, int.MaxValue);
-                result.RawResult = new JObject { ["postId"] = result.PostId }.ToString();
-            }
-            Debug.Log(id == null ? "[Facebook] share cancelled: " + contentURL : "[Facebook] shared " + contentURL + " as post " + result.PostId);
+            var result = new FacebookResult { Cancelled = id == null };
+            Debug.Log(id == null ? "[Facebook] share cancelled: " + contentURL : "[Facebook] shared " + contentURL + " as post " + id + "_" + RandomNumberGenerator.GetInt32(1, int.MaxValue));
             callback?.Invoke(result);
         }
     }

@@ -27,11 +27,8 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] _bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes) { _bytes = bytes; }
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => _bytes;
         public override string ToString() => text;
     }
 
