@@ -39,7 +39,6 @@ public class JobTests1 : StandInTest
       comments: { siteA: { u1: { c1: { userID: 'u2', text: 'Agreed!', timestamp: '2024-01-03T10:00:00Z', is_ban: false } } } }
     }";
 
-    /// <summary>A fresh program: the lazy controller and system singletons and the static banner pool of earlier tests dropped too.</summary>
     // ---- helpers ----
 
     static void Load(string scene, int frames = 30)
@@ -50,7 +49,7 @@ public class JobTests1 : StandInTest
     }
 
     /// <summary>The sites and users above, the user signed in, and the Main scene open.</summary>
-    static void Main(string uid)
+    static void OpenMainAs(string uid)
     {
         SeedDatabase(Sites);
         if (uid != null)
@@ -192,6 +191,8 @@ public class JobTests1 : StandInTest
         SeedDatabase(@"{ users: { '" + uid + "': { displayName: 'Malee', name: 'Malee', surName: 'S', email: 'malee@mail.test' } } }");
         Click(login.Button_Login);
         RunUntil(() => EngineHost.CurrentScene == "Main");
+        string status = AwaitCallback<string>(done => new EmailAuthService().SignIn("malee@mail.test", "secret12", (s, m) => done(s)));
+        Assert.Equal("Success", status);       // the sign-in call signs in with its own arguments
     }
 
     [Fact]
@@ -207,7 +208,11 @@ public class JobTests1 : StandInTest
         var mails = Outbox().Where(l => l.Contains("somchai@mail.test")).ToArray();
         Assert.Equal(2, mails.Count(l => l.Contains("verifyEmail")));
         Assert.Single(mails, l => l.Contains("resetPassword"));
-        Assert.True(FirebaseHost.FollowVerificationLink("somchai@mail.test"));
+        FirebaseHost.FollowVerificationLink("somchai@mail.test");
+        status = null;
+        auth.SignIn("somchai@mail.test", "secret12", done);
+        RunUntil(() => status != null);
+        Assert.Equal("DataNull", status);      // verified now: on to the profile, not the verify panel
     }
 
     [Fact]
@@ -253,6 +258,13 @@ public class JobTests1 : StandInTest
         create.DisplayNameField.text = "Kanya";
         create.NameField.text = "Kanya";
         create.SurnameField.text = "Rakdee";
+        create.UploadImageFromGallery();
+        GalleryHost.Pick(Path.Combine(Dir, "missing.png"));
+        create.Submit();
+        RunUntil(() => PopupHost.Current != null);     // the failed upload: the error popup, no profile
+        Assert.Equal("Fail to push user data.", PopupHost.Current.Text);
+        Assert.Null(DatabaseAt("users/u9"));
+        PopupHost.Press(PopupHost.Current.ActionTitles[0]);
         create.UploadImageFromGallery();
         GalleryHost.Pick(Picture);
         create.Submit();
@@ -305,11 +317,12 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J8_Home_NewsSearchMapAndAR()
     {
-        Main("u1");
+        OpenMainAs("u1");
         var home = Get<HomeView>();
         var news = home.NewsDatabase.Data[0];
         Assert.Equal(news.GetName(), home.NewsBanner.NewsNameText.text);
         Assert.StartsWith(news.GetContent().Substring(0, 20), home.NewsBanner.ExcerptText.text);
+        RunUntil(() => home.NewsBanner.SliderView.GetComponentsInChildren<RawImage>().Any(i => i.texture != null));
         Click(home.NewsBanner.SliderView.GetComponentsInChildren<Button>().First());
         Assert.Equal(news.GetName(), NewsContentDisplayer.Instance.TopicText.text);
         Assert.True(NewsContentDisplayer.Instance.Canvas.enabled);
@@ -328,7 +341,7 @@ public class JobTests1 : StandInTest
     public void J9_Search_ListsMatchingSitesWithDistanceAndOpensOne()
     {
         DeviceHost.SetGps(13.7440, 100.4890);
-        Main("u1");
+        OpenMainAs("u1");
         var home = Get<HomeView>();
         home.OpenSearchBar();
         home.SearchPanel.SearchInput.text = "Wat";
@@ -340,6 +353,14 @@ public class JobTests1 : StandInTest
         Assert.DoesNotContain("Asiatique", screen);
         Assert.Contains("Distance: 0.0", screen);
         Assert.Contains("Distance: 0.5", screen);
+        var search = Get<SearchView>();
+        search.SearchBar.SearchInput.text = "Asia";
+        search.SearchBar.Search();
+        RunUntil(() => Shows("Name: Asiatique"));
+        Assert.DoesNotContain("Name: Wat Arun", Screen());
+        search.SearchBar.SearchInput.text = "Wat";
+        search.SearchBar.Search();
+        RunUntil(() => Shows("Name: Wat Pho"));
         Tap("Wat Pho");
         EngineHost.Frames(30);
         Assert.Equal("Wat Pho", Get<LocationReviewView>().Header.GetComponentInChildren<Text>().text);
@@ -349,12 +370,15 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J10_Travel_FiltersByCategoryButtons()
     {
-        Main("u1");
+        SeedDatabase(Sites);
+        Load("Main", 1);
         var travel = Get<TravelView>();
+        Assert.False(LocationSystem.Instance.IsReady());
         Get<HomeView>().OpenTravel("temple");
         RunUntil(() => Shows("Wat Pho"));
         Assert.Contains("Wat Arun", Screen());
         Assert.DoesNotContain("Asiatique", Screen());
+        Assert.Equal("#0", travel.LoadingAnimation.CurrentState);     // played while the site list loaded
         Assert.False(travel.LoadingAnimation.gameObject.activeSelf);
         Tap("พิเศษ");
         RunUntil(() => Shows("Asiatique"));
@@ -364,11 +388,16 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J11_ReviewPage_ShowsSiteContactRatingAndReviews()
     {
-        Main(null);
+        OpenMainAs(null);
+        var db = Database();
+        db["reviews"]["siteA"]["u1"]["star"] = 5;
+        db["reviews"]["siteA"]["u2"] = JObject.Parse("{ star: 3, text: 'Too hot', timestamp: '2024-01-04T10:00:00Z', userID: 'u2' }");
+        db["locations"]["siteA"]["reviewproperty"] = JObject.Parse("{ reviewcount: 2, reviewsum: 8, reviewstar: 4, fivestar: 1, fourstar: 0, threestar: 1, twostar: 0, onestar: 0 }");
+        SeedDatabase(db.ToString());
         var view = OpenSite("siteA");
-        RunUntil(() => Shows("Lovely at sunset") && Shows("Malee"));
+        RunUntil(() => Shows("Lovely at sunset") && Shows("Malee") && Shows("Too hot") && Shows("Niran"));
         var screen = Screen();
-        foreach (var part in new[] { "PlaceName: Wat Arun", "Temple of Dawn", "021234567", "https://watarun.example", "By the river", "1 Review" })
+        foreach (var part in new[] { "PlaceName: Wat Arun", "Temple of Dawn", "021234567", "https://watarun.example", "By the river", "2 Reviews" })
             Assert.Contains(part, screen);
         var map = (string)typeof(RawImageLoader).GetField("_url", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view.Contact.MapImage);
         Assert.Contains("staticmap?center=13.7437,100.4889", map);
@@ -378,29 +407,32 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J12_PostReview_ThenEditUpdatesTotals()
     {
-        Main("u2");
+        OpenMainAs("u2");
         var view = OpenSite("siteA");
         string[] stars = { "onestar", "twostar", "threestar", "fourstar", "fivestar" };
-        void Post(string text, int star, bool picture)
+        void Post(string text, int star, int pictures)
         {
             Click(view.PostButton);
             var poster = Get<PosterDisplayer>();
             poster.InputText.text = text;
             Click(poster.StarRateBar.Stars[star - 1].GetComponent<Button>());
-            if (picture)
+            foreach (var slot in poster.UploadImagePanel.GetComponentsInChildren<UploadImageSlot>().Take(pictures))
             {
-                Click(poster.UploadImagePanel.GetComponentsInChildren<UploadImageSlot>().First().AddButton);
+                Click(slot.AddButton);
                 GalleryHost.Pick(Picture);
             }
             Click(poster.SubmitButton);
             RunUntil(() => (string)DatabaseAt("reviews/siteA/u2/text") == text && (int)DatabaseAt("locations/siteA/reviewproperty/" + stars[star - 1]) == 1);
             RunUntil(() => poster.Canvas.enabled == false);
         }
-        Post("Great view", 5, true);
+        Post("Great view", 5, 2);
         Assert.Equal(2, (int)DatabaseAt("locations/siteA/reviewproperty/reviewcount"));
-        var picture = (string)((JObject)DatabaseAt("reviews/siteA/u2/image_urls")).Properties().Single().Value;
-        Uploaded(picture);
-        Post("Crowded", 3, false);
+        var pictures = ((JObject)DatabaseAt("reviews/siteA/u2/image_urls")).Properties().Select(p => (string)p.Value).ToArray();
+        Assert.Equal(2, pictures.Length);
+        foreach (var picture in pictures)
+            Uploaded(picture);
+        RunUntil(() => Shows("Great view") && Shows("2 Reviews"));   // the page reloads after posting
+        Post("Crowded", 3, 0);
         Assert.Equal(2, (int)DatabaseAt("locations/siteA/reviewproperty/reviewcount"));
         Assert.Equal(0, (int)DatabaseAt("locations/siteA/reviewproperty/fivestar"));
         Assert.Equal(1, (int)DatabaseAt("locations/siteA/reviewproperty/threestar"));
@@ -410,7 +442,7 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J13_QuickRate_StoresStarsAndNotifies()
     {
-        Main("u2");
+        OpenMainAs("u2");
         var view = OpenSite("siteB");
         Click(view.QuickStarRating.Stars[2].GetComponent<Button>());
         RunUntil(() => (int?)DatabaseAt("reviews/siteB/u2/star") == 3);
@@ -421,7 +453,7 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J14_UserReview_CommentsDeleteAndBan()
     {
-        Main("u1");
+        OpenMainAs("u1");
         OpenSite("siteA");
         RunUntil(() => Shows("Lovely at sunset"));
         Tap("Lovely at sunset");
@@ -446,7 +478,7 @@ public class JobTests1 : StandInTest
     {
         FacebookHost.SetAccount("fb1", "Malee", "malee@mail.test");
         DeviceHost.SetGps(13.7440, 100.4890);
-        Main("u1");
+        OpenMainAs("u1");
         var view = OpenSite("siteA");
         Click(view.ShareButton);
         RunUntil(() => Logged("[Facebook] shared"));
@@ -460,7 +492,7 @@ public class JobTests1 : StandInTest
     [Fact]
     public void J16_Profile_EditLanguageAndSignOut()
     {
-        Main("u1");
+        OpenMainAs("u1");
         Get<HomeView>().OpenHamburgur();
         EngineHost.Frames(5);
         var profile = Get<ProfileView>();

@@ -50,11 +50,13 @@ public class JobTests2 : StandInTest
         $"'image_urls':'','contact':{{'description':'c','phone':'021234567','url':'http://site.example'}}," +
         FormattableString.Invariant($"'geocoordinate':{{'latitude':{lat},'longitude':{lon}}},'range':500{totals}}}");
 
-    /// <summary>The XR bundle and Thai narration of 001_Core/Resources/XRContent put in the Storage stand-in where the bundle list points.</summary>
+    /// <summary>The test bundle (tests/Data) with its video, and the README run's Thai narration, put in the Storage stand-in where the bundle list points.</summary>
     static void SeedXRContent()
     {
-        File.Copy(Path.Combine(Resources.Root, "XRContent", "xrmode.json"), StandInData.StorageFile(Bucket, "xrmode"));
-        File.Copy(Path.Combine(Resources.Root, "XRContent", "narration_th.wav"), StandInData.StorageFile(Bucket, "xrcontent/narration_th.wav"));
+        string repo = Path.Combine(Resources.Root, "..", "..");
+        File.Copy(Path.Combine(repo, "tests", "Data", "xrmode.json"), StandInData.StorageFile(Bucket, "xrmode"));
+        File.Copy(Path.Combine(repo, "tests", "Data", "Video.mp4"), StandInData.StorageFile(Bucket, "xrcontent/Video.mp4"));
+        File.Copy(Path.Combine(repo, "example", "Player", "narration_th.wav"), StandInData.StorageFile(Bucket, "xrcontent/narration_th.wav"));
     }
 
     static string CreateAccount(string email, string password)
@@ -97,14 +99,18 @@ public class JobTests2 : StandInTest
     [Fact]
     public void J18_ImageViewer_OpensPinchZoomsAndDoubleTapTogglesFitAndExpand()
     {
+        string picture = Path.Combine(Resources.Root, "..", "..", "tests", "Data", "Wide.png");   // 2x1
+        SeedDatabase("{'locations':{'L1':" + Site("Wat", 13, 100).Replace("'image_urls':''", "'image_urls':'" + picture + "'") + "}}");
         Load("Main");
+        RunUntil(() => Core.System.LocationSystem.Instance.IsReady());
+        LocationReviewController.Controller.Open(Await(Core.System.LocationSystem.Instance.GetLocationList()).Single());
+        EngineHost.Frames(10);
+        Find<LocationReviewView>().Post.PostImages.Content.GetComponentInChildren<Button>().onClick.Invoke();   // the focused gallery picture
         var viewer = ImageViewerDisplayer.Instance;
-        var texture = new Texture2D(200, 100);
-        viewer.Open(texture);
-        EngineHost.Frame();
         var image = Field<RawImageLoader>(viewer, "_image");
+        RunUntil(() => image.Image.texture != null);
         Assert.True(Field<RectTransform>(viewer, "_content").gameObject.activeInHierarchy);
-        Assert.Same(texture, image.Image.texture);
+        Assert.Equal("Wide", image.Image.texture.name);
 
         TouchHost.Pinch(30);
         Assert.Equal(1f + 30 * EngineHost.DeltaTime, image.transform.localScale.x, 3);
@@ -223,7 +229,7 @@ public class JobTests2 : StandInTest
         SeedDatabase("{'locations':{'site-video':" + Site("Video", 13.75, 100.5) + "}}");
         SeedXRContent();
         Load("XRScene");
-        // The scene's image target "site-video" stands for that site's printed marker.
+        Find<ImageTargetBehaviour>().TrackableName = "site-video";   // the scene's marker, named after the site
         var display = Find<XRObjectDisplayer>();
         MarkerHost.Show("site-video");                // tracking is off until the marker mode starts
         EngineHost.Frames(10);
@@ -305,7 +311,12 @@ public class JobTests2 : StandInTest
         editor.cat = Category.special;
         editor.AddButton();
         RunUntil(() => ((JObject)DatabaseAt("locations")).Count == 2);
-        var site = ((JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Value;
+        var key = ((JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Name;
+        RunUntil(() => DatabaseAt($"locations/{key}/reviewproperty") != null, 30);
+        Assert.Equal(0, (int)DatabaseAt($"locations/{key}/reviewproperty/reviewcount"));
+        Await(Core.System.ReviewSystem.Instance.SubmitUserReview(key, "u1", "Calm", 4, null));   // the new site takes reviews
+        RunUntil(() => (int)DatabaseAt($"locations/{key}/reviewproperty/fourstar") == 1);
+        var site = DatabaseAt("locations/" + key);
         Assert.Equal("Wat Arun", (string)site["name"]["th"]);
         Assert.Equal("special", (string)site["category"]);
         Assert.Equal(250.5, (double)site["range"]);

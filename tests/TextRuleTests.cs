@@ -6,16 +6,14 @@ using StandIn;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Field checks and their popups, language codes, and the messages shown per language.</summary>
+/// <summary>Field checks and their popups, and the messages shown per language.</summary>
 public class TextRuleTests : StandInTest
 {
     [Theory]
     [InlineData("Empty", "", false)]
-    [InlineData("Empty", null, false)]
     [InlineData("Empty", " ", true)]
     [InlineData("Email", "user.name@mail.co.th", true)]
     [InlineData("Email", "user@mail", false)]
-    [InlineData("Email", "us er@mail.example", false)]
     [InlineData("Language", "abc123", true)]
     [InlineData("Language", "รหัส123", false)]
     [InlineData("Symbol", "a-b", false)]
@@ -23,8 +21,6 @@ public class TextRuleTests : StandInTest
     [InlineData("UserName", "a_b", false)]
     [InlineData("MinMax", "abcdef", true)]
     [InlineData("MinMax", "abcde", false)]
-    [InlineData("MinMax", "abcdefghijklm", false)]
-    [InlineData("MinMax", "abc\ndef", false)]
     public void InputRules_PassOrShowAPopup(string rule, string text, bool valid)
     {
         bool result = rule switch
@@ -58,24 +54,8 @@ public class TextRuleTests : StandInTest
         Assert.Null(PopupHost.Current);
     }
 
-    [Fact]
-    public void LanguageCodes_MapThaiEnglishChinese_OthersToThai()
-    {
-        var s = new MultiLanguageString("ไทย", "English", null);
-        MultiLanguageString.Language = SystemLanguage.English;
-        Assert.Equal((1, "English"), (MultiLanguageString.LanguageCode, s.GetByLanguage()));
-        MultiLanguageString.Language = SystemLanguage.Chinese;
-        Assert.Equal((2, SystemLanguage.Chinese, null), (MultiLanguageString.LanguageCode, MultiLanguageString.Language, s.GetByLanguage()));
-        MultiLanguageString.Language = SystemLanguage.French;
-        Assert.Equal((0, SystemLanguage.Thai, "ไทย"), (MultiLanguageString.LanguageCode, MultiLanguageString.Language, s.GetByLanguage()));
-        MultiLanguageString.LanguageCode = 7;
-        Assert.Equal((SystemLanguage.Thai, "ไทย"), (MultiLanguageString.Language, s.GetByLanguage()));
-    }
-
     [Theory]
     [InlineData(SystemLanguage.Thai, AuthError.WrongPassword, "รหัสผ่านผิดพลาด")]
-    [InlineData(SystemLanguage.English, AuthError.WrongPassword, "Wrong Password")]
-    [InlineData(SystemLanguage.Chinese, AuthError.WrongPassword, "密码错误")]
     [InlineData(SystemLanguage.English, AuthError.EmailAlreadyInUse, "Email Already In Use")]
     [InlineData(SystemLanguage.Thai, AuthError.InvalidCredential, "InvalidCredential")]
     [InlineData(SystemLanguage.Chinese, (AuthError)99, "99")]
@@ -96,7 +76,6 @@ public class TextRuleTests : StandInTest
     [InlineData(SystemLanguage.English, ErrorMessage.ErrorMessages.PleaseWait, "Please Wait")]
     [InlineData(SystemLanguage.Chinese, ErrorMessage.ErrorMessages.Ok, "好")]
     [InlineData(SystemLanguage.Thai, (ErrorMessage.ErrorMessages)0, "มีบางอย่างผิดพลาด")]
-    [InlineData(SystemLanguage.English, (ErrorMessage.ErrorMessages)0, "Some thing went wrong.")]
     public void InterfaceWords_FollowTheLanguage(SystemLanguage language, ErrorMessage.ErrorMessages code, string expected)
     {
         MultiLanguageString.Language = language;

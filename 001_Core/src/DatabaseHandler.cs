@@ -425,7 +425,8 @@ public class DatabaseHandler
 
     /// <summary>
     /// Throws when locations/{id}/reviewproperty is absent. Pushing, editing or deleting a review
-    /// therefore needs that node to exist first; SetDefaultDBTask writes a zeroed one.
+    /// therefore needs that node to exist first; PushLocationAsyncTask writes a zeroed one with each
+    /// new site, and SetDefaultDBTask zeroes it again.
     /// </summary>
     private async Task<ReviewProperty> GetReviewProperty(string locationID)
     {
@@ -504,9 +505,9 @@ public class DatabaseHandler
 
                 Debug.Log(exception);
 
-                // A failed image upload returns before the user record is written, so a profile
+                // A failed image upload throws before the user record is written, so a profile
                 // never points at a missing image.
-                return;
+                throw;
 
             }
 
@@ -529,7 +530,7 @@ public class DatabaseHandler
 
             Debug.Log(exception);
 
-            return;
+            throw;
         }
 
         // User.Instance is replaced only after the database write succeeds.
@@ -600,7 +601,7 @@ public class DatabaseHandler
                                     .Replace('+', '-');
 
 
-                storageRef = storageRef.Child("reviews")
+                storageRef = firebaseStorage.GetReferenceFromUrl(FullUrl).Child("reviews")
                                        .Child(guid + Path.GetExtension(review.ImageUrls[i]));
 
 
@@ -781,6 +782,7 @@ public class DatabaseHandler
 
         databaseRef = databaseRef.Child("locations").Push();
         await databaseRef.SetRawJsonValueAsync(location.ToJson().ToString());
+        await databaseRef.Child("reviewproperty").SetRawJsonValueAsync(new ReviewProperty().ToJson().ToString());
     }
     #endregion
 
@@ -1117,7 +1119,7 @@ public class DatabaseHandler
                                     .Replace('+', '-');
 
 
-                storageRef = storageRef.Child("reviews")
+                storageRef = firebaseStorage.GetReferenceFromUrl(FullUrl).Child("reviews")
                                        .Child(guid + Path.GetExtension(reviewNew.ImageUrls[i]));
 
 

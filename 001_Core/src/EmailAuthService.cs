@@ -219,12 +219,11 @@ public class EmailAuthService : IAuth
     {
 
     }
-    /// <summary>
-    /// The email and password arguments are ignored; sign-in uses those given to the constructor.
-    /// </summary>
     public void SignIn(string email, string password, ResponseCallback callback)
     {
         _callback = callback;
+        _email = email;
+        _passwrod = password;
         StaticCoroutine.Instance.StartCoroutine(WaitTask(SigninAsnyceTask()));
     }
 }

@@ -145,6 +145,7 @@ public class LocationReviewView : CanvasUI, IView
         var uid = User.Instance?.UID ?? string.Empty;
         return ReviewSystem.Instance.SubmitUserReview(_referenceLocation.GetIdentify(), uid, text, star, imgUrls).Then(r =>
         {
+            _controller.DisplayUserReviewData(_referenceLocation);
             return true;
         });
     }

@@ -14,6 +14,7 @@ public class SearchView : CanvasUI, IView
     protected override void OnSetup()
     {
         base.OnSetup();
+        SearchBar.SearchEvent += OpenSearch;
         SearchController.Controller.SetView(this);
     }
 

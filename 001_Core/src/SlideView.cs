@@ -6,7 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Shows ISlider images as slides, one focused at a time. Clicking another slide focuses it;
-/// clicking the focused slide hands its item to the click action given to Set.
+/// clicking the focused slide hands its item to the click action given to Set (without one, the
+/// full-screen image viewer opens its picture).
 /// </summary>
 public class SlideView : UIAbstraction
 {
@@ -41,7 +42,7 @@ public class SlideView : UIAbstraction
 
     public void Set(ISlider[] items)
     {
-        Set(items, null);
+        Set(items, item => ImageViewerDisplayer.Instance.Open(item.GetImage()));
     }
 
     /// <summary>

@@ -37,8 +37,8 @@ public class TravelController : ControllerBase<TravelController>
         View.Open();
         View.FocusFilterButton(filter);
 
-        // Polls each frame until ready; progress is never reported here, so OnProgress will not
-        // start the animation.
+        // Polls each frame until ready; each frame of waiting reports progress, which starts the
+        // animation.
         Promises.Coroutine<bool>((result) => WaitingServerReady(result))
                 .Progress(p => OnProgress(p))
                 .Then((result) =>
@@ -71,6 +71,7 @@ public class TravelController : ControllerBase<TravelController>
         while (LocationSystem.Instance.IsReady() == false)
         {
             yield return null;
+            arg.ReportProgress(0f);
         }
 
         arg.Resolve(true);

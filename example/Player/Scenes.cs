@@ -156,9 +156,8 @@ public static class Scenes
         view.ScanningMarker = marker;
         loading.AnimationName = "Loading";
         display.LoadingAnimationState = "Loading";
-        var target = Make<ImageTargetBehaviour>("Marker");
-        target.TrackableName = "site-video";
-        target.gameObject.AddComponent<MarkerXR>();
+        // The scene's image target; named after a site's key, it stands for that site's printed marker.
+        Make<ImageTargetBehaviour>("Marker").gameObject.AddComponent<MarkerXR>();
         WireAll();
         display.LoadButton.gameObject.AddComponent<Image>();
         // The spinners turn on the loading buttons, which show only while loading.

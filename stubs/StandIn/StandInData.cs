@@ -60,13 +60,16 @@ namespace StandIn
             return PathOf("storage", bucket, path.Replace('/', Path.DirectorySeparatorChar));
         }
 
-        /// <summary>The local file a URL stands for: file:// URLs and plain paths, and Storage download
-        /// URLs; null for any other host (the device is offline to it).</summary>
+        /// <summary>The local file a URL stands for: file:// URLs and plain paths (a relative one not found
+        /// from the working folder is read from the project folder, the one holding 001_Core), and Storage
+        /// download URLs; null for any other host (the device is offline to it).</summary>
         public static string LocalFileOf(string url)
         {
             if (string.IsNullOrEmpty(url)) return null;
             if (url.StartsWith("file://")) return Uri.UnescapeDataString(url.Substring(7));
-            if (!url.Contains("://")) return url;
+            if (!url.Contains("://"))
+                return File.Exists(url) || Path.IsPathRooted(url) || UnityEngine.Resources.Root == null ? url
+                    : Path.GetFullPath(Path.Combine(UnityEngine.Resources.Root, "..", "..", url));
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.Host != StorageHost) return null;
             string[] seg = uri.AbsolutePath.Split('/');
