@@ -54,6 +54,22 @@ public class DatabaseRuleTests : StandInTest
     }
 
     [Fact]
+    public void ReviewPush_ReportsTheNewTotals_PushedAgainEditsTheReview()
+    {
+        SeedDatabase($"{{'locations':{{'L1':{Site(Totals(1, 5, 5, 1, 0, 0, 0, 0))}}},'reviews':{{'L1':{{'u1':{Review("u1", 5)}}}}}}}");
+        (List<Location>, bool) Push(int star, string text) => AwaitCallback<(List<Location>, bool)>(cb => DatabaseHandler.Instance.PushReview("L1",
+            new Review { UserID = "u2", Star = star, Text = text, TimeStamp = DateTime.Now }, (l, success) => cb((l, success))));
+
+        var (result, ok) = Push(3, "ok");
+        Assert.True(ok);
+        Assert.Equal((2, 8, 4f), (result[0].ReviewPropertys.ReviewCount, result[0].ReviewPropertys.ReviewSum, result[0].ReviewPropertys.ReviewStar));
+
+        Push(4, "better");
+        AssertTotals("L1", 2, 9, 4.5f, 1, 1, 0, 0, 0);
+        Assert.Equal("better", (string)DatabaseAt("reviews/L1/u2/text"));
+    }
+
+    [Fact]
     public void ReviewPush_WithoutTotalsNode_StoresReviewButReportsFailure()
     {
         SeedDatabase($"{{'locations':{{'L1':{Site(null)}}}}}");
@@ -64,6 +80,10 @@ public class DatabaseRuleTests : StandInTest
         Assert.Equal((null, false), (result, ok));
         Assert.Equal(4, (int)DatabaseAt("reviews/L1/u1/star"));
         Assert.Null(DatabaseAt("locations/L1/reviewproperty"));
+
+        // The screens' review callbacks hear of such a failure as no review.
+        Assert.Null(AwaitCallback<Review>(cb => DatabaseHandler.Instance.PushReview("L1", new Review { UserID = "u2", Star = 3, Text = "y", TimeStamp = DateTime.Now }, cb)));
+        Assert.Null(AwaitCallback<Review>(cb => DatabaseHandler.Instance.EditReview("L1", new Review { UID = "u1", UserID = "u1", Star = 4 }, new Review { Star = 2 }, cb)));
     }
 
     [Fact]

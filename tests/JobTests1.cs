@@ -341,7 +341,12 @@ public class JobTests1 : StandInTest
     public void J9_Search_ListsMatchingSitesWithDistanceAndOpensOne()
     {
         DeviceHost.SetGps(13.7440, 100.4890);
-        OpenMainAs("u1");
+        var sites = JObject.Parse(Sites);
+        sites["locations"]["siteA"]["image_urls"] = Path.Combine(Dir, "arun.png");
+        File.Copy(Picture, Path.Combine(Dir, "arun.png"));
+        SeedDatabase(sites.ToString());
+        Load("Main", 1);
+        Assert.False(LocationSystem.Instance.IsReady());   // searched while the site list loads
         var home = Get<HomeView>();
         home.OpenSearchBar();
         home.SearchPanel.SearchInput.text = "Wat";
@@ -358,9 +363,12 @@ public class JobTests1 : StandInTest
         search.SearchBar.Search();
         RunUntil(() => Shows("Name: Asiatique"));
         Assert.DoesNotContain("Name: Wat Arun", Screen());
+        EngineHost.Frames(5);
         search.SearchBar.SearchInput.text = "Wat";
         search.SearchBar.Search();
         RunUntil(() => Shows("Name: Wat Pho"));
+        var arun = EngineHost.AllGameObjects().Select(g => g.GetComponent<LocationBanner>()).Single(b => b != null && b.gameObject.activeSelf && b.Name.text == "Wat Arun");
+        Assert.True(arun.ImageBanner.enabled && arun.ImageBanner.texture != null);   // its banner was hidden without a picture for Asiatique
         Tap("Wat Pho");
         EngineHost.Frames(30);
         Assert.Equal("Wat Pho", Get<LocationReviewView>().Header.GetComponentInChildren<Text>().text);
@@ -402,6 +410,8 @@ public class JobTests1 : StandInTest
         var map = (string)typeof(RawImageLoader).GetField("_url", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view.Contact.MapImage);
         Assert.Contains("staticmap?center=13.7437,100.4889", map);
         Assert.Equal("4.0", view.StarReview.GetComponentsInChildren<Text>().First(t => t.name == "AverageReview").text);
+        view.Open(null);                                 // no site: the page stays as it is
+        Assert.Contains("PlaceName: Wat Arun", Screen());
     }
 
     [Fact]
@@ -437,6 +447,17 @@ public class JobTests1 : StandInTest
         Assert.Equal(0, (int)DatabaseAt("locations/siteA/reviewproperty/fivestar"));
         Assert.Equal(1, (int)DatabaseAt("locations/siteA/reviewproperty/threestar"));
         Assert.Equal(3, (int)DatabaseAt("reviews/siteA/u2/star"));
+
+        // A picture that can't be uploaded: nothing is stored, the poster says so and stays open for another try.
+        Click(view.PostButton);
+        var poster = Get<PosterDisplayer>();
+        poster.InputText.text = "Lost";
+        Click(poster.UploadImagePanel.GetComponentInChildren<UploadImageSlot>().AddButton);
+        GalleryHost.Pick(Path.Combine(Dir, "missing.png"));
+        Click(poster.SubmitButton);
+        RunUntil(() => Shows("Fail to post review"));
+        Assert.True(poster.Canvas.enabled && poster.SubmitButton.interactable);
+        Assert.Equal("Crowded", (string)DatabaseAt("reviews/siteA/u2/text"));
     }
 
     [Fact]
@@ -497,6 +518,15 @@ public class JobTests1 : StandInTest
         EngineHost.Frames(5);
         var profile = Get<ProfileView>();
         Assert.Equal("Malee", profile.DefaultView.UserName.text);
+        string first = Path.Combine(Dir, "first.png"), second = Path.Combine(Dir, "second.png");
+        File.Copy(Picture, first);
+        File.Copy(Picture, second);
+        CacheImage.GetCacheTexture(second);                // the second picture, already cached, arrives first
+        EngineHost.Frame();
+        profile.DefaultView.ProfileImage.SetImage(first);
+        profile.DefaultView.ProfileImage.SetImage(second);
+        EngineHost.Frames(60);
+        Assert.Equal("second", profile.DefaultView.ProfileImage.Image.texture.name);
         Click(profile.EditButton);
         profile.EditView.InputDisplayName.text = "Malee K";
         profile.EditView.UploadImageFromGallery();

@@ -362,6 +362,7 @@ public class JobTests2 : StandInTest
         RunUntil(() => (bool?)DatabaseAt($"comments/{L}/{R}/{C}/is_ban") == true);
         screen.EditUser();
         RunUntil(() => (string)DatabaseAt("users/u1/displayName") == "Edit Display Name");
+        RunUntil(() => Logged("New User : u1"));
         screen.DeleteComment();
         RunUntil(() => DatabaseAt($"comments/{L}/{R}/{C}") == null);
         screen.DeleteReview();

@@ -14,16 +14,31 @@ public class SlipTests : StandInTest
                      "'contact':{'phone':'02'},'geocoordinate':{'latitude':13.7,'longitude':100.5}," +
                      "'reviewproperty':{'reviewcount':3,'reviewsum':14,'reviewstar':4.6666665,'fivestar':2,'fourstar':1,'threestar':0,'twostar':0,'onestar':0}}}}");
 
-        var page = Await(LocationSystem.Instance.GetLocationReview("L1"));
+        var page = Await(LocationSystem.Instance.GetLocationReview("L1"));   // asked before the site list has loaded
 
         Assert.Equal(4.67f, page.GetRating().GetTier(), 0.01f);
         Assert.Equal(new[] { 0, 0, 0, 1, 2 }, System.Array.ConvertAll(page.GetTierStar(), t => t.GetQuantity()));
+        Assert.Equal(("L1", "วัด"), (page.GetIdentify(), page.GetName()));
+        bool rejected = false;
+        LocationSystem.Instance.GetLocationReview("L9").Then(_ => { }).Catch(e => rejected = true);
+        RunUntil(() => rejected);
     }
 
     [Fact]
     public void SiteList_OfAnEmptyDatabase_IsEmpty()
     {
         Assert.Empty(Await(LocationSystem.Instance.GetLocationList()));
+    }
+
+    [Fact]
+    public void SiteList_KeepsASiteWithoutDescription_ForASecondSystemWhileTheFirstLoads()
+    {
+        SeedDatabase("{'locations':{'L1':{'category':'temple','name':{'th':'วัด'}}}}");
+        Assert.False(LocationSystem.Instance.IsReady());
+
+        var list = Await(new LocationSystem().GetLocationList());
+
+        Assert.Equal("L1", Assert.Single(list).GetIdentify());
     }
 
     [Fact]

@@ -48,9 +48,8 @@ public class ContactDisplayer : UIAbstraction
     public void Call()
     {
         Debug.Log("call phone");
-        // Both an empty number and "-" count as no number. This reads _contact directly, so it
-        // needs a contact set by Open.
-        if (!_contact.GetTelphone().Equals(String.Empty) && !_contact.GetTelphone().Equals("-"))
+        // An empty number, "-" and no contact at all count as no number.
+        if (!(_contact?.GetTelphone()).SafeNull().Equals(String.Empty) && !_contact.GetTelphone().Equals("-"))
         {
             Application.OpenURL("tel://" + _contact.GetTelphone());
         }

@@ -130,7 +130,7 @@ public class DatabaseHandler
 
     /// <summary>
     /// onGetResult receives task.Result directly, so a task that returned null hands null to the
-    /// caller.
+    /// caller; a faulted task hands on the default value.
     /// </summary>
     private IEnumerator WaitTask<T>(Task<T> task, Action<T> onGetResult)
     {
@@ -143,7 +143,7 @@ public class DatabaseHandler
             Debug.LogException(waiter.Task.Exception.InnerException);
         }
 
-        onGetResult?.Invoke(task.Result);
+        onGetResult?.Invoke(waiter.Task.IsFaulted ? default : task.Result);
     }
     #endregion
 
@@ -563,7 +563,7 @@ public class DatabaseHandler
             WaitTask(PushReviewAsyncTask(locationID, review), result =>
             {
 
-                callback?.Invoke(ListExtension.GetIndex(ListExtension.GetIndex(result, 0).Reviews, 0));
+                callback?.Invoke(ListExtension.GetIndex(ListExtension.GetIndex(result, 0)?.Reviews, 0));
 
             }));
     }
@@ -573,11 +573,15 @@ public class DatabaseHandler
 
         var reviewProperty = new ReviewProperty();
 
+        var reviewOld = await GetUserReviewAsyncTack(locationID, review.UserID);
+        if (reviewOld != null)
+            return await EditReviewAsyncTask(locationID, reviewOld, review);
+
         databaseRef = FirebaseDatabase.DefaultInstance.RootReference;
 
         // The review path is keyed by the author's user id rather than Push(), so each user holds
-        // at most one review per location. Posting again writes over the earlier review at the
-        // same path.
+        // at most one review per location. Posting again edits the earlier review (above), so the
+        // totals count it once.
         databaseRef = databaseRef.Child("reviews").Child(locationID).Child(review.UserID);
 
         firebaseStorage = FirebaseStorage.DefaultInstance;
@@ -770,8 +774,8 @@ public class DatabaseHandler
         location.Range = range;
         location.Coordinate = new GeoCoordinate(lat, longt);
 
-        StaticCoroutine.Instance.StartCoroutine(WaitTaskData(
-            PushLocationAsyncTask(location)));
+        StaticCoroutine.Instance.StartCoroutine(WaitTask(
+            PushLocationAsyncTask(location), _ => { }));
 
     }
 
@@ -878,7 +882,7 @@ public class DatabaseHandler
             throw new Exception("Update Review Property Fail : " + e);
         }
 
-        return rep;
+        return temp;
     }
 
     #endregion
@@ -1074,7 +1078,7 @@ public class DatabaseHandler
             WaitTask(EditReviewAsyncTask(locationID, reviewOld, reviewNew), (Action<List<Location>>)(location =>
             {
                 
-                callback?.Invoke(ListExtension.GetIndex(ListExtension.GetIndex(location, 0).Reviews, 0));
+                callback?.Invoke(ListExtension.GetIndex(ListExtension.GetIndex(location, 0)?.Reviews, 0));
 
             })));
         
@@ -1422,7 +1426,7 @@ public class DatabaseHandler
 
         User.Instance = updatedUser;
 
-        _user = userNew;
+        _user = updatedUser;
 
         _isSuccess = true;
 

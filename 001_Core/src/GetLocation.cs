@@ -10,16 +10,16 @@ public class GetLocation : MonoBehaviour
   public void Get()
   {
     FirebaseHandler db = FirebaseHandler.Instance;
-    // Locations is assigned before IsSuccess is checked, so a failed call may overwrite it with an
-    // empty or null value.
+    // Locations is assigned only after IsSuccess is checked, so a failed call keeps the earlier
+    // list.
     db.GetLocations((i) =>
     {
-      this.Locations = i.Value;
       if (i.IsSuccess == false)
       {
         Debug.Log("getlocation fail " + i.Error);
         return;
       }
+      this.Locations = i.Value;
       Debug.Log("Get location success count :" + Locations.Count);
     });
   }

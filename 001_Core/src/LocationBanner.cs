@@ -73,8 +73,7 @@ public class LocationBanner : MonoBehaviour, IReload
     {
         Name.Set(name);
 
-        // Assigned directly, so the RawImage's enabled state is left untouched.
-        ImageBanner.texture = image;
+        SetImage(image);
         SetDistance((float)distance);
     }
 

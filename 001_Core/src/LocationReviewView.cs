@@ -90,9 +90,9 @@ public class LocationReviewView : CanvasUI, IView
 
         Set(location);
         DisplayUserOnlyUI();
-        // A null location leaves the previous one in place (Set ignores null), yet the page is not
+        // A null location leaves the previous one in place (Set ignores null), and the page is not
         // opened.
-        if (_referenceLocation == null)
+        if (location == null)
             return;
 
         Header.Open(location.GetName());
@@ -137,8 +137,8 @@ public class LocationReviewView : CanvasUI, IView
         _referenceLocation = location;
     }
     /// <summary>
-    /// Passed to the poster panel as its submit callback; any resolved submit counts as success,
-    /// and a rejection flows on to the poster's Catch.
+    /// Passed to the poster panel as its submit callback; a submit that stored no review resolves
+    /// false, and a rejection flows on to the poster's Catch.
     /// </summary>
     IPromise<bool> OnSubmitReview(string text, int star, string[] imgUrls)
     {
@@ -146,7 +146,7 @@ public class LocationReviewView : CanvasUI, IView
         return ReviewSystem.Instance.SubmitUserReview(_referenceLocation.GetIdentify(), uid, text, star, imgUrls).Then(r =>
         {
             _controller.DisplayUserReviewData(_referenceLocation);
-            return true;
+            return r != null;
         });
     }
 
@@ -240,7 +240,7 @@ public class LocationReviewView : CanvasUI, IView
             .Then(review =>
             {
                 return ReviewSystem.Instance.SubmitUserReview(_referenceLocation.GetIdentify(), uid, 
-                    review?.Text.SafeNull(),
+                    (review?.Text).SafeNull(),
                     (int)rating,
                     null);
             })

@@ -69,6 +69,9 @@ public class PosterDisplayer : CanvasUI
 
     public void Post()
     {
+        if (_submitEvent == null)
+            return;
+
         // Input stays locked until the promise settles; on success DisplayResult and
         // ActiveInteract re-enable it.
         DisableInteract();
@@ -80,8 +83,11 @@ public class PosterDisplayer : CanvasUI
             .Invoke(InputText.text,RateStar, GetImageURLs())
             .Then(result =>
             {
-                // A true result closes the panel; false keeps it open with input re-enabled.
+                // A true result closes the panel; false keeps it open with input re-enabled and
+                // goes on to the failure notice.
                 DisplayResult(result, string.Empty);
+                if (!result)
+                    throw new System.Exception("Review not posted");
             })
             .Then(() =>
             {

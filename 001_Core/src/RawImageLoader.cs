@@ -56,6 +56,8 @@ public class RawImageLoader : MonoBehaviour
         {
             if (!_url.Equals(_textureUrl) || forceDownload)
             {
+                // A newer url replaces any load still running.
+                StopAllCoroutines();
                 this.StartCoroutine(LoadImageFromURL(url));
             }
         }
@@ -122,8 +124,8 @@ public class RawImageLoader : MonoBehaviour
         }
 
         SetImage(texture);
-        // Set after SetImage, because SetImage stores the texture name into _textureUrl.
-        _textureUrl = _url;
+        // Set after SetImage, because SetImage stores the texture name into both urls.
+        _textureUrl = _url = url;
         
         StopLoadingAnimation();
     }

@@ -115,6 +115,9 @@ public class ReviewDisplayer : UIAbstraction
         FetchUserData(reviewData.Review.GetAuthor())
             .Then(user =>
             {
+                // A row reused for another review since the lookup began keeps its new author.
+                if (!_reviewsData.Contains(reviewData))
+                    return;
                 reviewObject.SetAuthor(user.AvatarUrl, user.DisplayName);
             })
             .Then(() =>

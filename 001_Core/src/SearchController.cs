@@ -30,13 +30,13 @@ public class SearchController : ControllerBase<SearchController>
         Debug.Log("Search controller get keyword => [" + keyword + "] and display to Search display");
         View.SetSearchBarInput(keyword);
 
-        // The view opens at once, before the search resolves.
+        // The view opens once the search resolves, with its results.
         GetData(keyword)
             .Then((locations) =>
             {
                 View.SetData(locations);
+                OpenView();
             });
-        OpenView();
     }
 
     private IPromise<List<ILocation>> GetData(string keyword)

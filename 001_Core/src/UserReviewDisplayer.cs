@@ -40,6 +40,7 @@ public class UserReviewDisplayer : CanvasUI
 
     ILocation _location;
     IReviews _userReview;
+    bool _isSubmitting;
 
     protected override void OnOpen()
     {
@@ -66,12 +67,13 @@ public class UserReviewDisplayer : CanvasUI
 
     /// <summary>
     /// Both controls are locked for the round trip so the same text cannot be sent twice; they
-    /// unlock only after a successful push.
+    /// unlock once the push settles, cleared after a successful one.
     /// </summary>
     public void SubmitComment()
     {
         SendReplyButton.interactable = false;
         ReplyMessage.interactable = false;
+        _isSubmitting = true;
 
         var locationID = _location.GetIdentify();
         var reviewID = _userReview.GetIdentify();
@@ -82,7 +84,7 @@ public class UserReviewDisplayer : CanvasUI
             Text = ReplyMessage.text.SafeNull()
         };
 
-        // On rejection neither Then runs, so the field and button stay locked.
+        // On rejection neither Then runs: the text stays for another try.
         SubmitComment(locationID, reviewID, submitComment)
             .Then((comment) =>
             {
@@ -93,7 +95,8 @@ public class UserReviewDisplayer : CanvasUI
             .Then(() =>
             {
                 ReactiveInputField();
-            });
+            })
+            .Finally(() => _isSubmitting = false);
     }
 
     private void ReactiveInputField()
@@ -126,11 +129,13 @@ public class UserReviewDisplayer : CanvasUI
     }
 
     /// <summary>
-    /// Runs every frame, so it overrides any interactable state set elsewhere, including the lock
+    /// Runs every frame, so it overrides any interactable state set elsewhere, except the lock
     /// taken in SubmitComment.
     /// </summary>
     void LateUpdate()
     {
+        if (_isSubmitting)
+            return;
         if (DisableWhenLogout && User.IsUserLogin() == false)
         {
             // Clearing the text here also leaves the send button off on the line below.

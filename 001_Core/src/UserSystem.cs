@@ -20,15 +20,14 @@ public class UserSystem
     }
 
     /// <summary>
-    /// Resolves with DisplayName without checking the status, so a null user makes the callback
-    /// throw.
+    /// Resolves with DisplayName, or with null when no user has that id.
     /// </summary>
     public static IPromise<string> GetUserDisplayName(string userID)
     {
         Promise<string> p = new Promise<string>();
 
         DatabaseHandler.Instance.GetUserData(userID,
-            (status, message, user) => { p.Resolve(user.DisplayName); });
+            (status, message, user) => { p.Resolve(status == "Success" ? user.DisplayName : null); });
 
         return p;
     }

@@ -319,9 +319,9 @@ namespace Core.System
         IPromise<List<ILocation>> DownloadLocationsFromDatabase()
         {
             Promise<List<ILocation>> p = new Promise<List<ILocation>>();
-            // The promise passed into the coroutine is separate from p, so p is not resolved by
-            // this call.
-            Promises.Coroutine<List<ILocation>>(_ => LoadingDatabaseFromServer(_));
+            // p resolves with the list the coroutine hands its own promise.
+            Promises.Coroutine<List<ILocation>>(_ => LoadingDatabaseFromServer(_))
+                .Then(locations => { p.Resolve(locations); });
             return p;
         }
 
@@ -436,7 +436,7 @@ namespace Core.System
                 };
 
                 logdata +=
-                    $"{rawData.UID}\t{rawData.Name.Th}\t{rawData.Coordinate.Latitude}\t{rawData.Coordinate.Longitude}\t{rawData.Category.ToString()}\t{rawData.Description.Th}\t{rawData.ContactInfo.Phone}\t{rawData.ContactInfo.Url}\t{rawData.Gallary.GetIndex(0)}{Environment.NewLine}";
+                    $"{rawData.UID}\t{rawData.Name?.Th}\t{rawData.Coordinate.Latitude}\t{rawData.Coordinate.Longitude}\t{rawData.Category.ToString()}\t{rawData.Description?.Th}\t{rawData.ContactInfo?.Phone}\t{rawData.ContactInfo?.Url}\t{rawData.Gallary.GetIndex(0)}{Environment.NewLine}";
 
                 wrapperLocations.Add(wrapper);
             }
@@ -471,14 +471,13 @@ namespace Core.System
 
         /// <summary>
         /// The database delivers no result flag here, so the caller always passes true and failure
-        /// is only detected as a null or empty list.
+        /// is only detected as a null list or one without that id.
         /// </summary>
         private void OnGetLocation(Promise<ILocationReview> promise, string locationID, List<Location> locations , bool result)
         {
-            if (result && locations != null && locations.Count > 0)
+            if (result && locations != null && locations.Any(obj => obj.UID.Equals(locationID)))
             {
-                // SingleOrDefault throws when two entries share the id and gives null when none
-                // match.
+                // SingleOrDefault throws when two entries share the id.
                 promise.Resolve(CreateLocationReview(locations.SingleOrDefault(obj => obj.UID.Equals(locationID))));
             }
             else
@@ -489,14 +488,15 @@ namespace Core.System
         }
 
         /// <summary>
-        /// Combines fresh database fields with the cached wrapper of the same id; Location stays
-        /// null if the cache lacks it or is not yet loaded.
+        /// Combines fresh database fields with the cached wrapper of the same id; if the cache lacks
+        /// it or is not yet loaded, the wrapper is made from the fresh fields.
         /// </summary>
         static LocationReviewWrapper CreateLocationReview(Location rawLocationData)
         {
             return new LocationReviewWrapper()
             {
-                Location = LocationSystem.Instance.LocationData.SingleOrDefault(obj => obj.GetIdentify().Equals(rawLocationData.GetUID())),
+                Location = LocationSystem.Instance.LocationData.SingleOrDefault(obj => obj.GetIdentify().Equals(rawLocationData.GetUID()))
+                    ?? LocationSystem.Instance.GenerateLocationDataFromRawData(new List<Location> { rawLocationData })[0],
                 Author = "Admin",
                 PostTime = new DateTime(2018, 10, 1),
                 Content = rawLocationData.Description,
