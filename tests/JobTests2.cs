@@ -192,6 +192,7 @@ public class JobTests2 : StandInTest
         Assert.True(display.StopButton.gameObject.activeSelf);
 
         ar.ActiveXRObject("site-sprite");
+        Assert.False(display.AudioSource.isPlaying);  // the last site's narration stops with its content
         RunUntil(() => display.ObjectName.text == "Sprite");
         Assert.False(display.VideoPlane.enabled);
         var sprite = display.XRSpriteRender;
@@ -221,6 +222,18 @@ public class JobTests2 : StandInTest
         RunUntil(() => display.ObjectName.text == "Boat");
         Assert.True(display.Ground.activeSelf);
         Assert.False(display.Water.activeSelf);
+
+        display.Open(null);                           // no content: the name says so
+        Assert.Equal("Not found", display.ObjectName.text);
+        var boat = (ModelData)XRBundleDatabase.Instance.Find("site-model");
+        var shown = boat.Model;
+        boat.Model = null;                            // an entry without its model shows no decorator
+        display.Open(new XRDataWrapper { ReferenceData = boat });
+        Assert.False(display.Ground.activeSelf || display.Water.activeSelf);
+        UnityEngine.Object.DestroyImmediate(shown.gameObject);   // the shown copy is gone: the entry's model is shown anew
+        boat.Model = new GameObject("Raft").AddComponent<ModelObject>();
+        display.Open(new XRDataWrapper { ReferenceData = boat });
+        Assert.True(boat.Model.name == "Raft(Clone)" && boat.Model.gameObject.activeSelf);
     }
 
     [Fact]
@@ -253,6 +266,10 @@ public class JobTests2 : StandInTest
         view.SwitchCamera();
         Assert.True(front.gameObject.activeSelf && front.IsFrontFace);
         Assert.False(VuforiaHost.CameraStarted);
+        var frontTexture = Field<WebCamTexture>(front, "_cameraTexture");
+        front.SwitchCamera();                         // the next webcam: the front one stops
+        Assert.False(frontTexture.isPlaying);
+        Assert.Equal("Back Camera", Field<WebCamTexture>(front, "_cameraTexture").deviceName);
         view.SwitchCamera();
         Assert.False(front.gameObject.activeSelf);
         Assert.Equal("CAMERA_BACK", VuforiaHost.CameraDirection);
@@ -510,6 +527,10 @@ public class JobTests2 : StandInTest
     [Fact]
     public void J28_ObjectCreation_CreatesTheBundlesObjects()
     {
+        Add<ObjectCreation>();                        // no bundle in Storage: nothing is created, nothing fails
+        RunUntil(() => Logged("Bundle is null ? True"));
+        EngineHost.Frame();
+        Assert.False(Logged("NullReferenceException"));
         SeedXRContent();
         Add<ObjectCreation>();
         RunUntil(() => Logged("Create -> Boat(Clone)"));

@@ -33,6 +33,7 @@ public class ObjectCreation : MonoBehaviour
       yield return www;
       AssetBundle bundle = www.assetBundle;
       Debug.Log("WWW null ? " + www.bytesDownloaded + ",Bundle is null ? " + (bundle == null));
+      if (bundle == null) yield break;
       foreach (string loc in bundle.GetAllAssetNames())
       {
         Debug.Log("have -> " + loc);

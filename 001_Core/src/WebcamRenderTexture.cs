@@ -96,7 +96,7 @@ public class WebcamRenderTexture : MonoBehaviour
 
 
     /// <summary>
-    /// Moves to the next device after the current one. The old texture is not stopped before it is
+    /// Moves to the next device after the current one. The old texture is stopped before it is
     /// replaced.
     /// </summary>
     public void SwitchCamera()
@@ -106,6 +106,7 @@ public class WebcamRenderTexture : MonoBehaviour
 
         var next = devices.GetNext(obj => obj.name.Equals(currentDevice));
 
+        StopVideoCamera();
         _cameraTexture = new WebCamTexture(next.name);
 
         SetCameraToTexture();

@@ -138,7 +138,7 @@ public class XRObjectDisplayer : CanvasUI {
     /// </summary>
     /// <param name="xrData"></param>
     private void SelectDisplayType(XRDataWrapper xrData) {
-        if (xrData.ReferenceData == null) {
+        if (xrData?.ReferenceData == null) {
             return;
         }
 
@@ -198,7 +198,7 @@ public class XRObjectDisplayer : CanvasUI {
         XRSpriteRender.DeactiveGameObject();
 
 
-        ShowPlayAudioButton();
+        StopAudio();
     }
 
     private void ShowModel(XRDataWrapper xrData) {
@@ -216,10 +216,10 @@ public class XRObjectDisplayer : CanvasUI {
             modelData.Model.Replay();
         }
 
-        if (modelData.Model.Require == ModelObject.RequireExtra.Water) {
+        if (modelData.Model.ObjectOrNull()?.Require == ModelObject.RequireExtra.Water) {
             Water.Active();
         }
-        else if (modelData.Model.Require == ModelObject.RequireExtra.Ground) {
+        else if (modelData.Model.ObjectOrNull()?.Require == ModelObject.RequireExtra.Ground) {
             Ground.Active();
         }
     }
@@ -238,7 +238,7 @@ public class XRObjectDisplayer : CanvasUI {
         } else {
             model = Instantiate(modelData.Model);
             DontDestroyOnLoad(model.gameObject);
-            _modelCache.Add(modelData.ID, model);
+            _modelCache[modelData.ID] = model;
         }
         modelData.Model = model;
         model.ActiveGameObject();
