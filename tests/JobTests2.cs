@@ -275,12 +275,11 @@ public class JobTests2 : StandInTest
         Assert.Equal("CAMERA_BACK", VuforiaHost.CameraDirection);
         Assert.True(VuforiaHost.CameraStarted && VuforiaHost.TrackerActive);
 
-        VuforiaHost.SupportFocusMode("FOCUS_MODE_TRIGGERAUTO", false);
         TouchHost.Tap(500, 900);
         Assert.Equal("FOCUS_MODE_CONTINUOUSAUTO", VuforiaHost.FocusMode);
-        VuforiaHost.SupportFocusMode("FOCUS_MODE_TRIGGERAUTO", true);
+        VuforiaHost.SupportFocusMode("FOCUS_MODE_CONTINUOUSAUTO", false);
         TouchHost.Tap(500, 900);
-        Assert.Equal("FOCUS_MODE_NORMAL", VuforiaHost.FocusMode);
+        Assert.Equal("FOCUS_MODE_TRIGGERAUTO", VuforiaHost.FocusMode);
 
         var camera = view.ARCamera;
         view.ModeSelection.Close();

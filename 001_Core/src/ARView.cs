@@ -78,14 +78,14 @@ public class ARView : CanvasGroupUI, IView
     }
 
     /// <summary>
-    /// Each focus mode after the first is set only when the one before it was accepted. The last
-    /// call to succeed decides which mode stays in effect.
+    /// Each focus mode after the first is tried only when the one before it was refused, so the
+    /// first mode accepted stays in effect.
     /// </summary>
     private void FocusCamera(Gesture gesture)
     {
-        if (CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO))
+        if (!CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO))
         {
-            if (CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO))
+            if (!CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_TRIGGERAUTO))
             {
                CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_NORMAL);
             }

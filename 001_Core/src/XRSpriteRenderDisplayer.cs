@@ -65,9 +65,9 @@ public class XRSpriteRenderDisplayer : MonoBehaviour {
         int index = -1;
         if (Textures != null) {
             // Maps the angle onto a frame index, e.g. 90 of 360 with 8 textures gives frame 2;
-            // near 360 it rounds to Length, so the clamp holds it to the last frame.
+            // near 360 it rounds to Length, which wraps to the first frame.
             index = Mathf.RoundToInt((_rotate / RangeCircle) * Textures.Length);
-            index = Mathf.Clamp(index, 0, Textures.Length - 1);
+            index = Mathf.Clamp(index == Textures.Length ? 0 : index, 0, Textures.Length - 1);
         }
 
         _texture = Textures.GetIndex(index);

@@ -2,8 +2,8 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the device location service running and raises LocationChangeEvent whenever the last
-/// reported fix differs from the previous one.
+/// Keeps the device location service running while it lives and raises LocationChangeEvent
+/// whenever the last reported fix differs from the previous one.
 /// </summary>
 public class LocationInput : UniqueMonoBehaviour<LocationInput>
 {
@@ -44,6 +44,11 @@ public class LocationInput : UniqueMonoBehaviour<LocationInput>
             LastPosition = crd;
             LocationChangeEvent?.Invoke(LastPosition);
         }
+    }
+
+    private void OnDestroy()
+    {
+        Input.location.Stop();
     }
 }
 

@@ -31,6 +31,7 @@ namespace UnityEngine
         private bool _started;
         public LocationInfo lastData => _started && DeviceHost.GpsOn && DeviceHost.Fix.HasValue ? DeviceHost.Fix.Value : default;
         public void Start() => _started = true;
+        public void Stop() => _started = false;
     }
 
     public class Gyroscope
