@@ -283,7 +283,7 @@ public class JobTests1 : StandInTest
             "LoginFunc EmailRegister Logo=LogoOut EmailRegister=PhoneRegisterRtoM", "LoginFunc EmailForget EmailForget=EmailSlideRtoM",
             "LoginFunc PhoneRegister PhoneRegister=PhoneRegisterRtoM", "LoginFunc VerifyEmail EmailVerify=EmailVerifyRtoM",
             "EmailRegisterFunc back Login=LoginSlideLtoM EmailRegister=PhoneRegisterMtoR", "EmailRegisterFunc ok EmailRegister=PhoneRegisterMtoL",
-            "EmailVerifyFunc back EmailRegister=RegisterSlide", "EmailVerifyFunc ok EmailVerify=EmailVerifyMtoR Logo=LogoIn",
+            "EmailVerifyFunc back EmailRegister=PhoneRegisterLtoM", "EmailVerifyFunc ok EmailVerify=EmailVerifyMtoR Logo=LogoIn",
             "EmailForgetFunc back EmailForget=EmailSlideMtoR", "PhoneRegisterFunc back PhoneRegister=PhoneRegisterMtoR",
             "PhoneRegisterFunc ok PhoneVerify=PhoneVerifyRtoM", "PhoneVerifyFunc back PhoneRegister=PhoneRegisterLtoM PhoneVerify=PhoneVerifyMtoR",
             "CreateUserProfileFunc Phone PhoneRegister=PhoneRegisterMtoL CreateUserProfile=RegisterSlide",
@@ -497,6 +497,7 @@ public class JobTests1 : StandInTest
         EngineHost.Frames(5);
         var profile = Get<ProfileView>();
         Assert.Equal("Malee", profile.DefaultView.UserName.text);
+        UnityEngine.Object.DestroyImmediate(profile.EditView.GraphicRaycaster);   // a panel without a raycaster opens and hides
         Click(profile.EditButton);
         profile.EditView.InputDisplayName.text = "Malee K";
         profile.EditView.UploadImageFromGallery();

@@ -309,7 +309,9 @@ public class JobTests2 : StandInTest
         editor.lat.text = "13.7437";
         editor.logt.text = "100.4889";
         editor.cat = Category.special;
-        editor.AddButton();
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a comma-decimal device
+        try { editor.AddButton(); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
         RunUntil(() => ((JObject)DatabaseAt("locations")).Count == 2);
         var key = ((JObject)DatabaseAt("locations")).Properties().Single(p => p.Name != "L1").Name;
         RunUntil(() => DatabaseAt($"locations/{key}/reviewproperty") != null, 30);
@@ -432,11 +434,17 @@ public class JobTests2 : StandInTest
 
         CreateAccount("tester@mail.example", "YOUR_PASSWORD");
         FirebaseAuth.DefaultInstance.SignOut();
-        Add<TestAuth>();
+        var testAuth = Add<TestAuth>();
         DeviceHost.Key("UpArrow");
         EngineHost.Frames(3);
         Assert.Equal("Login_Scene", EngineHost.CurrentScene);
         RunUntil(() => FirebaseAuth.DefaultInstance.CurrentUser?.Email == "tester@mail.example", 30);
+        PlayerPrefs.SetString("token", "custom-token");                     // CustomTokenSign reads it back after an ID token fetch
+        testAuth.CustomTokenSign();
+        testAuth.GetToken();
+        Assert.True(System.Threading.SpinWait.SpinUntil(() => Logged("Token received"), 5000));   // its task ends off the main loop
+        FirebaseAuth.DefaultInstance.SignOut();
+        Assert.Equal("custom-token", PlayerPrefs.GetString("token"));
     }
 
     [Fact]

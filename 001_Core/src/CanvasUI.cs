@@ -78,7 +78,10 @@ public class CanvasUI : UIAbstraction
 
     private void SetRaycasterEnable(bool active)
     {
-       GraphicRaycaster.enabled = active;
+        if (GraphicRaycaster != null)
+        {
+            GraphicRaycaster.enabled = active;
+        }
     }
 
     /// <summary>

@@ -32,10 +32,9 @@ public class LcoationEditor : MonoBehaviour
     {
         Debug.Log("lat : "+lat.text+",long : "+logt.text);
         // Parse throws FormatException on empty or non-numeric text, and then nothing is pushed.
-        double _lat = double.Parse(lat.text);
-        double _long= double.Parse(logt.text);
-        // Range is always parsed with the invariant culture, so its decimal separator is always
-        // ".".
+        double _lat = double.Parse(lat.text, CultureInfo.InvariantCulture);
+        double _long= double.Parse(logt.text, CultureInfo.InvariantCulture);
+        // All three are parsed with the invariant culture, so the decimal separator is always ".".
         Double _rge=  double.Parse(_range.text.ToString(), CultureInfo.InvariantCulture);
         db.PushLocation(_name.text, _description.text, _imgurl_location.text, _rge,_lat,_long, cat);
     }

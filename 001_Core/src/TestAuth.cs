@@ -29,12 +29,12 @@ public class TestAuth : MonoBehaviour {
     }
 
     void IdTokenChanged (object sender, System.EventArgs eventArgs) {
-        // Every token change writes custom_token, which is filled only by GetToken or
-        // CustomTokenSign and may still be null.
+        // Every token change writes custom_token, which is filled only by CustomTokenSign and may
+        // still be null.
         PlayerPrefs.SetString ("token", this.custom_token);
         FirebaseAuth senderAuth = sender as FirebaseAuth;
         // The token preview is skipped while GetToken is running; fetchingToken is set there and
-        // not reset in this class.
+        // reset when its token task ends.
         if (senderAuth == auth && senderAuth.CurrentUser != null && !fetchingToken) {
             senderAuth.CurrentUser.TokenAsync (false).ContinueWith (
                 task => Debug.Log (String.Format ("Token[0:8] = {0}", task.Result.Substring (0, 8))));
@@ -126,8 +126,7 @@ public class TestAuth : MonoBehaviour {
     }
 
     public void CustomTokenSign () {
-        // Reads back the value that IdTokenChanged saved; signing in fails if it is empty or is an
-        // ID token rather than a custom token.
+        // Reads back the custom token that IdTokenChanged saved; signing in fails if it is empty.
         custom_token = PlayerPrefs.GetString ("token");
         this.auth.SignInWithCustomTokenAsync (custom_token).ContinueWith (task => {
             if (task.IsCanceled) {
@@ -152,6 +151,7 @@ public class TestAuth : MonoBehaviour {
         }
         fetchingToken = true;
         this.auth.CurrentUser.TokenAsync (false).ContinueWith (task => {
+            fetchingToken = false;
             if (task.IsCanceled) {
                 Debug.LogError ("TokenAsync was canceled.");
                 return;
@@ -162,8 +162,7 @@ public class TestAuth : MonoBehaviour {
             }
 
             string idToken = task.Result;
-            // The ID token is kept in custom_token and is later saved by IdTokenChanged.
-            custom_token = idToken;
+            // The ID token is not a custom token, so it is not kept in custom_token.
             Debug.Log ("Token received");
         });
 

@@ -81,7 +81,7 @@ public class UILoginSceneController : MonoBehaviour
         if (state == "back")
         {
             StartCoroutine(PlayAnimation(EmailVerify, "EmailVerifyMtoR", speed));
-            StartCoroutine(PlayAnimation(EmailRegister, "RegisterSlide", speed));
+            StartCoroutine(PlayAnimation(EmailRegister, "PhoneRegisterLtoM", speed));
         }
         else if (state == "ok")
         {
