@@ -69,7 +69,7 @@ public class EditProfileView : CanvasUI
     private bool FinishPusingData(bool updateResult)
     {
         SubmitButton.interactable = true;
-        ProgressAnimation.StopPlayback();
+        ProgressAnimation.Play("Default");
         return updateResult;
     }
 
@@ -140,12 +140,14 @@ public class EditProfileView : CanvasUI
 
     /// <summary>
     /// The device prefix is added only for display; the bare path is what is kept for upload.
+    /// A cancelled pick gives no path and keeps the photo picked before.
     /// </summary>
     private void SetImageUrl(string path)
     {
+        if (string.IsNullOrEmpty(path))
+            return;
         _imgPath = path.SafeNull();
         Debug.Log("Edit profile image with image path = ["+path+"] , translate to -> ["+_imgPath+"]");
-        // A cancelled pick leaves the path empty, so the image is set from the prefix alone.
         UploadImage.SetImage(FileOS.GetDevicePrefixKeyword() + _imgPath);
     }
     

@@ -93,7 +93,7 @@ public class ErrorMessage {
                     msg = "OK";
                     break;
                 case ErrorMessages.Cancel:
-                    msg = "Cnacel";
+                    msg = "Cancel";
                     break;
                 case ErrorMessages.PleaseWait:
                     msg = "Please Wait";

@@ -61,7 +61,7 @@ public class FacebookAuthServices : MonoBehaviour
 
     void InitCallback()
     {
-        // If initialisation fails, the login request is dropped and the callback is never called.
+        // If initialisation fails, the callback gets "Error" with the reason.
         if (FB.IsInitialized)
         {
             FB.ActivateApp();
@@ -70,6 +70,8 @@ public class FacebookAuthServices : MonoBehaviour
         else
         {
             Debug.Log("Failed to Initialize the Facebook SDK");
+            if (_callback != null)
+                _callback("Error", "Failed to Initialize the Facebook SDK");
         }
     }
 

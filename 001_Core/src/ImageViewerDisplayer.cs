@@ -38,7 +38,7 @@ public class ImageViewerDisplayer : UniqueMonoBehaviour<ImageViewerDisplayer>
     private void OnDoubleTap(Gesture gesture)
     {
         Vector3 scale = _image.transform.localScale;
-        // Any scale above 1 counts as zoomed in, so a double tap then goes back to native size.
+        // Any scale above 1 counts as zoomed in, so a double tap then goes back to the fitted size.
         if (scale.x > 1f || scale.y > 1f)
         {
             ResetImageSize();
@@ -51,7 +51,7 @@ public class ImageViewerDisplayer : UniqueMonoBehaviour<ImageViewerDisplayer>
 
     private void ResetImageSize()
     {
-        _image.Image.SetNativeSize();
+        _autoFit.Fit();
         _image.transform.localScale = Vector3.one;
     }
 

@@ -89,9 +89,7 @@ public class LanguageContainer : SerializedMonoBehaviour {
 
     FontStyles CheckBold(bool value)
     {
-        // The && binds tighter than ||, so Thai is bold whatever the flag, while English is bold
-        // only when the flag is set.
-        if ((MultiLanguageString.Language == SystemLanguage.Thai) || (MultiLanguageString.Language == SystemLanguage.English) && value)
+        if (((MultiLanguageString.Language == SystemLanguage.Thai) || (MultiLanguageString.Language == SystemLanguage.English)) && value)
         {
             return FontStyles.Bold;
         } else if ((MultiLanguageString.Language == SystemLanguage.Thai) || (MultiLanguageString.Language == SystemLanguage.English) && !value)

@@ -61,11 +61,10 @@ public class PopupMenuDisplayer : CanvasUI {
 
     PopupMenuObject AppendMenuObject(Menu menu) {
         var temp = _objectPool.GetAndActivateObject(popupObject => {
-            //hidebutton
             popupObject.SetupButton(menu.Text, () => {
                 menu.OnClick?.Invoke();
                 Close();
-            }, true);
+            });
             popupObject.gameObject.Active();
         });
         return temp.Object;
