@@ -283,7 +283,7 @@ public class JobTests1 : StandInTest
             "LoginFunc EmailRegister Logo=LogoOut EmailRegister=PhoneRegisterRtoM", "LoginFunc EmailForget EmailForget=EmailSlideRtoM",
             "LoginFunc PhoneRegister PhoneRegister=PhoneRegisterRtoM", "LoginFunc VerifyEmail EmailVerify=EmailVerifyRtoM",
             "EmailRegisterFunc back Login=LoginSlideLtoM EmailRegister=PhoneRegisterMtoR", "EmailRegisterFunc ok EmailRegister=PhoneRegisterMtoL",
-            "EmailVerifyFunc back EmailRegister=RegisterSlide", "EmailVerifyFunc ok EmailVerify=EmailVerifyMtoR Logo=LogoIn",
+            "EmailVerifyFunc back EmailRegister=PhoneRegisterLtoM", "EmailVerifyFunc ok EmailVerify=EmailVerifyMtoR Logo=LogoIn",
             "EmailForgetFunc back EmailForget=EmailSlideMtoR", "PhoneRegisterFunc back PhoneRegister=PhoneRegisterMtoR",
             "PhoneRegisterFunc ok PhoneVerify=PhoneVerifyRtoM", "PhoneVerifyFunc back PhoneRegister=PhoneRegisterLtoM PhoneVerify=PhoneVerifyMtoR",
             "CreateUserProfileFunc Phone PhoneRegister=PhoneRegisterMtoL CreateUserProfile=RegisterSlide",
@@ -527,6 +527,7 @@ public class JobTests1 : StandInTest
         profile.DefaultView.ProfileImage.SetImage(second);
         EngineHost.Frames(60);
         Assert.Equal("second", profile.DefaultView.ProfileImage.Image.texture.name);
+        UnityEngine.Object.DestroyImmediate(profile.EditView.GraphicRaycaster);   // a panel without a raycaster opens and hides
         Click(profile.EditButton);
         profile.EditView.InputDisplayName.text = "Malee K";
         profile.EditView.UploadImageFromGallery();
