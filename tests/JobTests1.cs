@@ -547,6 +547,10 @@ public class JobTests1 : StandInTest
         EngineHost.Frame();
         Tap("English");
         Assert.Equal("Profile", title.text);
+        profile.Hide();                                  // a hidden panel lets touches through to what lies beneath
+        Assert.False(profile.GetComponent<CanvasGroup>().blocksRaycasts);
+        profile.OpenLanguageSelector();
+        Assert.True(profile.GetComponent<CanvasGroup>().blocksRaycasts);
         Click(profile.LogoutButton);
         RunUntil(() => EngineHost.CurrentScene == "Login_Scene_New");
         Assert.Null(User.Instance);

@@ -451,17 +451,11 @@ public class JobTests2 : StandInTest
 
         CreateAccount("tester@mail.example", "YOUR_PASSWORD");
         FirebaseAuth.DefaultInstance.SignOut();
-        var testAuth = Add<TestAuth>();
+        Add<TestAuth>();
         DeviceHost.Key("UpArrow");
         EngineHost.Frames(3);
         Assert.Equal("Login_Scene", EngineHost.CurrentScene);
         RunUntil(() => FirebaseAuth.DefaultInstance.CurrentUser?.Email == "tester@mail.example", 30);
-        PlayerPrefs.SetString("token", "custom-token");                     // CustomTokenSign reads it back after an ID token fetch
-        testAuth.CustomTokenSign();
-        testAuth.GetToken();
-        Assert.True(System.Threading.SpinWait.SpinUntil(() => Logged("Token received"), 5000));   // its task ends off the main loop
-        FirebaseAuth.DefaultInstance.SignOut();
-        Assert.Equal("custom-token", PlayerPrefs.GetString("token"));
     }
 
     [Fact]

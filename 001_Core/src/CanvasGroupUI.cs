@@ -28,16 +28,18 @@ public class CanvasGroupUI : UIAbstraction
         }
         _self.alpha = 1;
         _self.interactable = true;
+        _self.blocksRaycasts = true;
         
     }
 
     /// <summary>
-    /// Hidden panels stay active but are invisible and take no input.
+    /// Hidden panels stay active but are invisible and take no input, nor catch touches.
     /// </summary>
     protected override void OnHide()
     {
         _self.alpha = 0;
         _self.interactable = false;
+        _self.blocksRaycasts = false;
     }
 
     protected override void OnClose()

@@ -29,8 +29,8 @@ public class TestAuth : MonoBehaviour {
     }
 
     void IdTokenChanged (object sender, System.EventArgs eventArgs) {
-        // Every token change writes custom_token, which is filled only by CustomTokenSign and may
-        // still be null.
+        // Every token change writes custom_token, which is filled only by GetToken or
+        // CustomTokenSign and may still be null.
         PlayerPrefs.SetString ("token", this.custom_token);
         FirebaseAuth senderAuth = sender as FirebaseAuth;
         // The token preview is skipped while GetToken is running; fetchingToken is set there and
@@ -126,7 +126,8 @@ public class TestAuth : MonoBehaviour {
     }
 
     public void CustomTokenSign () {
-        // Reads back the custom token that IdTokenChanged saved; signing in fails if it is empty.
+        // Reads back the value that IdTokenChanged saved; signing in fails if it is empty or is an
+        // ID token rather than a custom token.
         custom_token = PlayerPrefs.GetString ("token");
         this.auth.SignInWithCustomTokenAsync (custom_token).ContinueWith (task => {
             if (task.IsCanceled) {
@@ -162,7 +163,8 @@ public class TestAuth : MonoBehaviour {
             }
 
             string idToken = task.Result;
-            // The ID token is not a custom token, so it is not kept in custom_token.
+            // The ID token is kept in custom_token and is later saved by IdTokenChanged.
+            custom_token = idToken;
             Debug.Log ("Token received");
         });
 
