@@ -34,6 +34,7 @@ public class TextRuleTests : StandInTest
         };
         Assert.Equal(valid, result);
         Assert.Equal(valid, PopupHost.Current == null);
+        PopupHost.Press("ตกลง");
     }
 
     [Fact]

@@ -140,9 +140,10 @@ public class InputValid : MonoBehaviour
             "System",
             "系統"
         );
-        // IsPopup is reset by the OK action, but it is not set to true here.
+        // IsPopup is set while the popup is open and reset by the OK action.
         if (!IsPopup)
         {
+            IsPopup = true;
             _popup = new MNPopup(system.GetByLanguage(), typeMessage + " " + errorlog);
             _popup.AddAction(ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Ok), delegate
             {
