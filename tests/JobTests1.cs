@@ -97,14 +97,14 @@ public class JobTests1 : StandInTest
 
     static bool Logged(string part) => EngineHost.Log.Any(l => l.Contains(part));
 
-    static string Picture => Path.Combine(Repo, "001_Core", "Resources", "Images", "Blank.png");
+    static string Picture => Path.Combine(Repo, "Resources", "Images", "Blank.png");
 
     static string Repo
     {
         get
         {
             var d = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!Directory.Exists(Path.Combine(d.FullName, "001_Core"))) d = d.Parent;
+            while (!Directory.Exists(Path.Combine(d.FullName, "Resources"))) d = d.Parent;
             return d.FullName;
         }
     }

@@ -53,7 +53,7 @@ public class JobTests2 : StandInTest
     /// <summary>The test bundle (tests/Data) with its video, and the README run's Thai narration, put in the Storage stand-in where the bundle list points.</summary>
     static void SeedXRContent()
     {
-        string repo = Path.Combine(Resources.Root, "..", "..");
+        string repo = Path.Combine(Resources.Root, "..");
         File.Copy(Path.Combine(repo, "tests", "Data", "xrmode.json"), StandInData.StorageFile(Bucket, "xrmode"));
         File.Copy(Path.Combine(repo, "tests", "Data", "Video.mp4"), StandInData.StorageFile(Bucket, "xrcontent/Video.mp4"));
         File.Copy(Path.Combine(repo, "example", "Player", "narration_th.wav"), StandInData.StorageFile(Bucket, "xrcontent/narration_th.wav"));
@@ -99,7 +99,7 @@ public class JobTests2 : StandInTest
     [Fact]
     public void J18_ImageViewer_OpensPinchZoomsAndDoubleTapTogglesFitAndExpand()
     {
-        string picture = Path.Combine(Resources.Root, "..", "..", "tests", "Data", "Wide.png");   // 2x1
+        string picture = Path.Combine(Resources.Root, "..", "tests", "Data", "Wide.png");   // 2x1
         SeedDatabase("{'locations':{'L1':" + Site("Wat", 13, 100).Replace("'image_urls':''", "'image_urls':'" + picture + "'") + "}}");
         Load("Main");
         RunUntil(() => Core.System.LocationSystem.Instance.IsReady());

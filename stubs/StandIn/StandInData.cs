@@ -61,7 +61,7 @@ namespace StandIn
         }
 
         /// <summary>The local file a URL stands for: file:// URLs and plain paths (a relative one not found
-        /// from the working folder is read from the project folder, the one holding 001_Core), and Storage
+        /// from the working folder is read from the project folder, the one holding Resources), and Storage
         /// download URLs; null for any other host (the device is offline to it).</summary>
         public static string LocalFileOf(string url)
         {
@@ -69,7 +69,7 @@ namespace StandIn
             if (url.StartsWith("file://")) return Uri.UnescapeDataString(url.Substring(7));
             if (!url.Contains("://"))
                 return File.Exists(url) || Path.IsPathRooted(url) || UnityEngine.Resources.Root == null ? url
-                    : Path.GetFullPath(Path.Combine(UnityEngine.Resources.Root, "..", "..", url));
+                    : Path.GetFullPath(Path.Combine(UnityEngine.Resources.Root, "..", url));
             Uri uri;
             if (!Uri.TryCreate(url, UriKind.Absolute, out uri) || uri.Host != StorageHost) return null;
             string[] seg = uri.AbsolutePath.Split('/');

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine (Resources, TextAsset): not Unity's code; written from the callers.
-// Resources.Load(path) reads files under Resources.Root (default: the 001_Core/Resources folder found by walking up
+// Resources.Load(path) reads files under Resources.Root (default: the Resources folder found by walking up
 // from the program's folder and the current directory). A resource is `<Root>/<path>.<ext>`:
 //   TextAsset            <path>.json | .txt | .bytes (text and bytes of the file)
 //   Texture2D, Texture   <path>.png | .jpg | .jpeg (decoded, real pixels)
@@ -46,7 +46,7 @@ namespace UnityEngine
         {
             for (; dir != null; dir = Path.GetDirectoryName(dir))
             {
-                string r = Path.Combine(dir, "001_Core", "Resources");
+                string r = Path.Combine(dir, "Resources");
                 if (Directory.Exists(r)) return r;
             }
             return null;
