@@ -3,7 +3,7 @@ using TMPro;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The plain slips of issue 8 that a unit of the project's code reaches; each fails on the old line.</summary>
+/// <summary>Plain slips that a unit of the project's code reaches; each fails on the old line.</summary>
 public class SlipTests : StandInTest
 {
     [Fact]
