@@ -168,18 +168,18 @@ public class ARController : ControllerBase<ARController>
         {
             var locations = new List<IXRGeology>();
             View.UpdateScaningLocationProgress(0, task: 1, 2, taskName: "Scan XR location");
-            foreach (ILocation obj in database)
+            foreach (ILocation location in database)
             {
-                var distance = (float) GeoCoordinate.CalculateDistance(currentLocation, obj.GetGeocoordinate());
+                var distance = (float) GeoCoordinate.CalculateDistance(currentLocation, location.GetGeocoordinate());
                 // Inclusive limit, so a place exactly 500 m away is still listed.
                 if (distance <= 500)
                 {
-                    var angle = (float) GeoCoordinate.CalculateAngle(currentLocation, obj.GetGeocoordinate());
+                    var angle = (float) GeoCoordinate.CalculateAngle(currentLocation, location.GetGeocoordinate());
 
                     locations.Add(new LocationWrapper()
                     {
-                        ReferenceLocation = obj,
-                        Coordinate = obj.GetGeocoordinate(),
+                        ReferenceLocation = location,
+                        Coordinate = location.GetGeocoordinate(),
                         DetectedRange = distance,
                         DetectedRadius = angle,
                     });
@@ -190,10 +190,10 @@ public class ARController : ControllerBase<ARController>
         });
     }
 
-     void ShowScanResult(GeoCoordinate location, List<IXRGeology> obj)
+     void ShowScanResult(GeoCoordinate location, List<IXRGeology> locations)
     {
         Debug.Log("Open selector");
-        View.OpenLocationSelector(location, obj);
+        View.OpenLocationSelector(location, locations);
     }
      /// <summary>
      /// Loads a single location by ID. Progress moves in three steps: 1/3, 2/3 and 3/3. Any
@@ -295,7 +295,7 @@ public class ARController : ControllerBase<ARController>
     /// Calls Initialize every time and resolves only once the database reports ready. There is no
     /// timeout.
     /// </summary>
-    private IEnumerator ActiveOrDownloadDatabundle(Promise<IXRGeology> promise, IXRGeology obj)
+    private IEnumerator ActiveOrDownloadDatabundle(Promise<IXRGeology> promise, IXRGeology geoData)
     {
         View.UpdateScaningLocationProgress(0, task: 1, totalTask: 1, "Connect server");
 
@@ -308,50 +308,46 @@ public class ARController : ControllerBase<ARController>
         }
 
         Debug.Log("xr bundle completed");
-        promise.Resolve(obj);
+        promise.Resolve(geoData);
     }
 
-    private XRData FindXRBundleWithID(string iD)
+    private XRData FindXRBundleWithID(string id)
     {
-        var result = XRBundleDatabase.Instance.Find(iD);
-        return result;
+        return XRBundleDatabase.Instance.Find(id);
     }
 
     /// <summary>
     /// Returns null for a missing bundle or a missing ID, and that null is passed on to the wrapper
     /// and the display step.
     /// </summary>
-    private XRData SaveDataToCache(XRData obj)
+    private XRData SaveDataToCache(XRData data)
     {
-        XRData arg1 = obj;
-        if (arg1 == null || arg1.ID == null)
+        if (data == null || data.ID == null)
         {
             return null;
         }
 
-        if (!_loadedData.ContainsKey(arg1.ID))
+        if (!_loadedData.ContainsKey(data.ID))
         {
-            _loadedData.Add(arg1.ID, arg1);
+            _loadedData.Add(data.ID, data);
         }
 
-        return arg1;
+        return data;
     }
 
-    private XRDataWrapper GenerateGeoXRData(IXRGeology obj, XRData result)
+    private XRDataWrapper GenerateGeoXRData(IXRGeology geoData, XRData data)
     {
-        var arg2 = new XRDataWrapper()
+        return new XRDataWrapper()
         {
-            ReferenceData = result,
-            ReferenceGeology = obj
+            ReferenceData = data,
+            ReferenceGeology = geoData
         };
-
-        return arg2;
     }
 
-     void SendObjectToDisplay(XRDataWrapper arg1)
+     void SendObjectToDisplay(XRDataWrapper xrData)
     {
         // Logs the fallback text when no wrapper was given.
-        Debug.Log("Send obejct to display -> " + (arg1?.ID ?? "NO OBJECT!"));
-        View.DisplayXRData(arg1);
+        Debug.Log("Send obejct to display -> " + (xrData?.ID ?? "NO OBJECT!"));
+        View.DisplayXRData(xrData);
     }
 }
