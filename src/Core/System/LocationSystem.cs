@@ -219,7 +219,7 @@ namespace Core.System
             /// </summary>
             public ITierRating[] GetTierStar()
             {
-                ITierRating[] rate = new ITierRating[]
+                return new ITierRating[]
                 {
                     new StarRate(){Star = 1,Quantity = Tier[1]},
                     new StarRate(){Star = 2,Quantity = Tier[2]},
@@ -227,7 +227,6 @@ namespace Core.System
                     new StarRate(){Star = 4,Quantity = Tier[4]},
                     new StarRate(){Star = 5,Quantity = Tier[5]},
                 };
-                return rate;
             }
 
             struct StarRate : ITierRating
@@ -292,10 +291,10 @@ namespace Core.System
             }
             else
             {
-                var gallery = Promises.Coroutine(Wait);
+                var waiting = Promises.Coroutine(Wait);
                 
                 // This branch resolves with the shared list itself, not a copy.
-                gallery.Then(() => p.Resolve(LocationData));
+                waiting.Then(() => p.Resolve(LocationData));
             }
             
 
@@ -320,7 +319,7 @@ namespace Core.System
         {
             Promise<List<ILocation>> p = new Promise<List<ILocation>>();
             // p resolves with the list the coroutine hands its own promise.
-            Promises.Coroutine<List<ILocation>>(_ => LoadingDatabaseFromServer(_))
+            Promises.Coroutine<List<ILocation>>(promise => LoadingDatabaseFromServer(promise))
                 .Then(locations => { p.Resolve(locations); });
             return p;
         }
@@ -504,7 +503,7 @@ namespace Core.System
                 ContactWebsite = rawLocationData?.ContactInfo?.Url.SafeNull() ?? string.Empty,
                 ContactLocation = rawLocationData?.Coordinate ?? default,
                 ContactTelphone = rawLocationData?.ContactInfo?.Phone.SafeNull() ?? string.Empty,
-                AverageStar = (float?)rawLocationData?.ReviewPropertys?.ReviewStar ?? 0,
+                AverageStar = rawLocationData?.ReviewPropertys?.ReviewStar ?? 0,
                 Tier = new Dictionary<int, int>()
                 {
                     {1, rawLocationData?.ReviewPropertys?.OneStar ?? 0},
