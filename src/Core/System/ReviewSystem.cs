@@ -95,17 +95,17 @@ namespace Core.System
         public void GetAllUserReviewFromLocation(ILocation location , Action<List<IReviews>> callback)
         {
             DatabaseHandler.Instance.GetReviews(location.GetIdentify(),
-                (locations) => { callback?.Invoke(OnGetUserReviewFromLocation(locations));});
+                (rawLocation) => { callback?.Invoke(OnGetUserReviewFromLocation(rawLocation));});
         }
 
         /// <summary>
         /// A null location yields an empty list instead of null.
         /// </summary>
-        List<IReviews> OnGetUserReviewFromLocation(Location arg1)
+        List<IReviews> OnGetUserReviewFromLocation(Location rawLocation)
         {
-            if (arg1 != null)
+            if (rawLocation != null)
             {
-              return  GenerateUserReviewsFromLocation(arg1);
+              return  GenerateUserReviewsFromLocation(rawLocation);
             }
             return new List<IReviews>();
         }
