@@ -17,7 +17,7 @@ public class CanvasGroupUI : UIAbstraction
     {
         _self = GetComponent<CanvasGroup>();
         // Child canvases are collected once here.
-        _canvases = transform.GetComponentsInChildren<Canvas>().Where((obj) => obj != this).ToArray();
+        _canvases = transform.GetComponentsInChildren<Canvas>().Where((canvas) => canvas != this).ToArray();
     }
 
     protected override void OnOpen()
