@@ -867,14 +867,14 @@ public class DatabaseHandler
 
         databaseRef = databaseRef.Child("locations").Child(locationID).Child("reviewproperty");
 
-        var temp = new ReviewProperty();
+        var updatedProperty = new ReviewProperty();
 
-        temp = CalReviewProperty(rep, star);
+        updatedProperty = CalReviewProperty(rep, star);
 
         try
         {
 
-            await databaseRef.SetRawJsonValueAsync(temp.ToJson().ToString());
+            await databaseRef.SetRawJsonValueAsync(updatedProperty.ToJson().ToString());
         }
         catch (Exception e)
         {
@@ -882,7 +882,7 @@ public class DatabaseHandler
             throw new Exception("Update Review Property Fail : " + e);
         }
 
-        return temp;
+        return updatedProperty;
     }
 
     #endregion
@@ -935,9 +935,7 @@ public class DatabaseHandler
 
     private string GeneratePathByPlatform(string path)
     {
-        var temppath = "file://" + path;
-
-        return temppath;
+        return "file://" + path;
     }
     #endregion
 
@@ -1075,12 +1073,12 @@ public class DatabaseHandler
         StaticCoroutine.Instance.StartCoroutine(
 
 
-            WaitTask(EditReviewAsyncTask(locationID, reviewOld, reviewNew), (Action<List<Location>>)(location =>
+            WaitTask(EditReviewAsyncTask(locationID, reviewOld, reviewNew), location =>
             {
                 
                 callback?.Invoke(ListExtension.GetIndex(ListExtension.GetIndex(location, 0)?.Reviews, 0));
 
-            })));
+            }));
         
     }
 
@@ -1720,7 +1718,7 @@ public class DatabaseHandler
     public static List<Review> ParseReviews(JObject reviewObject)
     {
 
-        var reviewsInCityHall = new List<Review>();
+        var reviews = new List<Review>();
 
         foreach (var prop in reviewObject)
         {
@@ -1755,7 +1753,7 @@ public class DatabaseHandler
 
                 }
 
-                reviewsInCityHall.Add(review);
+                reviews.Add(review);
 
 
             }
@@ -1769,7 +1767,7 @@ public class DatabaseHandler
 
 
         }
-        return reviewsInCityHall;
+        return reviews;
 
     }
 
