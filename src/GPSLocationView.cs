@@ -36,11 +36,11 @@ public class GPSLocationView : CanvasUI
         }
     }
 
-    public void Open(GeoCoordinate currentLocation, List<IXRGeology> objs)
+    public void Open(GeoCoordinate currentLocation, List<IXRGeology> locations)
     {
         Open();
         LocationText.Set(currentLocation.ToString());
-        GenerateLocationTag(objs);
+        GenerateLocationTag(locations);
     }
 
     protected override void OnClose()
@@ -51,12 +51,12 @@ public class GPSLocationView : CanvasUI
 
     private ARLocationButton CreateInstance()
     {
-        var obj = Instantiate(ARLocationButton);
-        obj.gameObject.name = "[Tag] Object " + _objectPool.GetObjectCount();
+        var locationButton = Instantiate(ARLocationButton);
+        locationButton.gameObject.name = "[Tag] Object " + _objectPool.GetObjectCount();
 
-        obj.DeactiveGameObject();
-        DontDestroyOnLoad(obj.gameObject);
-        return obj;
+        locationButton.DeactiveGameObject();
+        DontDestroyOnLoad(locationButton.gameObject);
+        return locationButton;
     }
 
     const float MIN_FLOATING = 0f;
@@ -67,21 +67,21 @@ public class GPSLocationView : CanvasUI
     /// count: with 4 places the heights are 0, 50, 100 and 150. An empty list divides by zero and
     /// gives Infinity, but no tag reads it.
     /// </summary>
-    private void GenerateLocationTag(List<IXRGeology> objs)
+    private void GenerateLocationTag(List<IXRGeology> locations)
     {
         var order = 0;
-        var count = objs.Count();
+        var count = locations.Count();
 
         var floatPerOrder = MAX_FLOATING / count;
 
         // Tags that are not activated again in this pass are released by Cleanup at the end.
         _objectPool.MarkAllAsReusable();
-        foreach (IXRGeology obj in objs.OrderBy(obj => obj.GetDetectedRange()))
+        foreach (IXRGeology location in locations.OrderBy(location => location.GetDetectedRange()))
         {
             _objectPool.ActivateObject((arButton) =>
             {
                 arButton.transform.position = new Vector3(0, floatPerOrder * order, 0);
-                SpawnObjectToMap(arButton, obj);
+                SpawnObjectToMap(arButton, location);
             });
 
             // The callback reads order. This only works if ActivateObject calls it before the
@@ -97,28 +97,28 @@ public class GPSLocationView : CanvasUI
     /// action. The horizontal position is offset by 10 on x and z and uses the cosine and sine of
     /// the stored value times the distance.
     /// </summary>
-    private void SpawnObjectToMap(ARLocationButton arButton, IXRGeology obj)
+    private void SpawnObjectToMap(ARLocationButton arButton, IXRGeology location)
     {
         arButton.OnClick = null;
-        arButton.OnClick += () => { DisplayModel(obj); };
-        arButton.Open(obj.GetName());
+        arButton.OnClick += () => { DisplayModel(location); };
+        arButton.Open(location.GetName());
 
         arButton.AutoRotate.Target = Camera.transform;
 
         arButton.SetCameraInput(Camera);
-        arButton.transform.position = new Vector3(10 + (Mathf.Cos(obj.GetDetectedRadius()) * obj.GetDetectedRange()),
-            arButton.transform.position.y, 10 + (Mathf.Sin(obj.GetDetectedRadius()) * obj.GetDetectedRange()));
+        arButton.transform.position = new Vector3(10 + (Mathf.Cos(location.GetDetectedRadius()) * location.GetDetectedRange()),
+            arButton.transform.position.y, 10 + (Mathf.Sin(location.GetDetectedRadius()) * location.GetDetectedRange()));
     }
 
-    private void DisplayModel(IXRGeology obj)
+    private void DisplayModel(IXRGeology location)
     {
-        Debug.Log("click object -> " + obj.GetName() + "," + obj.ID);
-        ControllerBase<ARController>.Controller.ActiveXRObject(obj);
+        Debug.Log("click object -> " + location.GetName() + "," + location.ID);
+        ControllerBase<ARController>.Controller.ActiveXRObject(location);
     }
 
-    private void OnDeactiveLocationTag(ARLocationButton obj)
+    private void OnDeactiveLocationTag(ARLocationButton arButton)
     {
-        obj.Open(String.Empty);
-        obj.Close();
+        arButton.Open(String.Empty);
+        arButton.Close();
     }
 }
