@@ -19,10 +19,10 @@ public class LanguageSettingView : CanvasUI
 
     private Button CreateButtonInstance()
     {
-        var b = Instantiate(Prefab);
-        b.transform.SetParent(Content.transform);
-        b.transform.localScale = Vector3.one;
-        return b;
+        var button = Instantiate(Prefab);
+        button.transform.SetParent(Content.transform);
+        button.transform.localScale = Vector3.one;
+        return button;
     }
 
     /// <summary>
@@ -50,39 +50,39 @@ public class LanguageSettingView : CanvasUI
         foreach (var language in setting.Setting)
         {
             Debug.Log("Active language -> "+language.Language);
-            _buttonPool.ActivateObject(obj =>
+            _buttonPool.ActivateObject(button =>
             {
-                ActiveButton(obj,language);
+                ActiveButton(button,language);
             });
         }
         
-        _buttonPool.Cleanup(DeactiveAllObject);
+        _buttonPool.Cleanup(DeactiveButton);
     }
 
-    private void DeactiveAllObject(Button obj)
+    private void DeactiveButton(Button button)
     {
-        obj.DeactiveGameObject();
+        button.DeactiveGameObject();
     }
     
-    private void ActiveButton(Button obj,LanguageSetting.LanguageOverrideText language)
+    private void ActiveButton(Button button,LanguageSetting.LanguageOverrideText language)
     {
         // Old listeners are cleared first because pooled buttons keep listeners from earlier
         // opens.
-        obj.onClick.RemoveAllListeners();
-        obj.onClick.AddListener(()=>
+        button.onClick.RemoveAllListeners();
+        button.onClick.AddListener(()=>
         {
             LanguageOverrideText.Language = language.Language;
             // Reopening rebuilds the list so the focus mark moves to the newly picked language.
             Open();
         });
-        obj.GetComponentInChildren<Text>().Set(language.DisplayText);
-        var state = obj.GetComponent<StateGraphicBase>();
+        button.GetComponentInChildren<Text>().Set(language.DisplayText);
+        var state = button.GetComponent<StateGraphicBase>();
         if (state != null)
         {
             if (language.Language == MultiLanguageString.Language)
                 state.Focus();
             else state.Unfocus();
         }
-        obj.ActiveGameObject();
+        button.ActiveGameObject();
     }
 }
