@@ -32,19 +32,17 @@ public class LcoationEditor : MonoBehaviour
     {
         Debug.Log("lat : "+lat.text+",long : "+logt.text);
         // Parse throws FormatException on empty or non-numeric text, and then nothing is pushed.
-        double _lat = double.Parse(lat.text, CultureInfo.InvariantCulture);
-        double _long= double.Parse(logt.text, CultureInfo.InvariantCulture);
+        double latitude = double.Parse(lat.text, CultureInfo.InvariantCulture);
+        double longitude= double.Parse(logt.text, CultureInfo.InvariantCulture);
         // All three are parsed with the invariant culture, so the decimal separator is always ".".
-        Double _rge=  double.Parse(_range.text.ToString(), CultureInfo.InvariantCulture);
-        db.PushLocation(_name.text, _description.text, _imgurl_location.text, _rge,_lat,_long, cat);
+        Double range=  double.Parse(_range.text.ToString(), CultureInfo.InvariantCulture);
+        db.PushLocation(_name.text, _description.text, _imgurl_location.text, range,latitude,longitude, cat);
     }
 
     public void Signout()
     {
-        FirebaseAuth auth;
-        auth = FirebaseAuth.DefaultInstance;
         // Sign out before loading the login scene, so that scene starts with no signed-in user.
-        auth.SignOut();
+        FirebaseAuth.DefaultInstance.SignOut();
         SceneManager.LoadScene("Login_Scene_New");
     }
 
