@@ -12,14 +12,14 @@ public class GetLocation : MonoBehaviour
     FirebaseHandler db = FirebaseHandler.Instance;
     // Locations is assigned only after IsSuccess is checked, so a failed call keeps the earlier
     // list.
-    db.GetLocations((i) =>
+    db.GetLocations((result) =>
     {
-      if (i.IsSuccess == false)
+      if (result.IsSuccess == false)
       {
-        Debug.Log("getlocation fail " + i.Error);
+        Debug.Log("getlocation fail " + result.Error);
         return;
       }
-      this.Locations = i.Value;
+      this.Locations = result.Value;
       Debug.Log("Get location success count :" + Locations.Count);
     });
   }

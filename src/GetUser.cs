@@ -9,14 +9,14 @@ public class GetUser : MonoBehaviour
   {
     FirebaseHandler db = FirebaseHandler.Instance;
     // Looks up the user whose ID is typed into the UserId text field.
-    db.GetUser(UserId.text, (i) =>
+    db.GetUser(UserId.text, (result) =>
     {
-      if (!i.IsSuccess)
+      if (!result.IsSuccess)
       {
-        Debug.Log(i.Error);
+        Debug.Log(result.Error);
         return;
       }
-      Debug.Log(i.Value.UID);
+      Debug.Log(result.Value.UID);
     });
   }
 }
