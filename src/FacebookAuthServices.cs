@@ -157,9 +157,9 @@ public class FacebookAuthServices : MonoBehaviour
         {
             User.Instance = await dataHand.GetUserDataTask(User.Instance.UID) ?? throw new Exception("DataNull");
         }
-        catch (Exception ed)
+        catch (Exception ex)
         {
-            Debug.Log(ed.Message);
+            Debug.Log(ex.Message);
             // A failed profile read is reported as "DataNullFacebook", which is kept apart from a
             // sign-in error so the caller can treat it differently.
             _status = "DataNullFacebook";

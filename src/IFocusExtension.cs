@@ -11,9 +11,9 @@ public static class IFocusExtension
         if (obj is MonoBehaviour)
         {
             IFocus[] allFocus = ((MonoBehaviour)obj).gameObject.GetComponents<IFocus>();
-            foreach (IFocus activate in allFocus)
+            foreach (IFocus focus in allFocus)
             {
-                activate.Focus();
+                focus.Focus();
             }
         }
         else
@@ -28,9 +28,9 @@ public static class IFocusExtension
         if (obj is MonoBehaviour)
         {
             IFocus[] allFocus = ((MonoBehaviour)obj).gameObject.GetComponents<IFocus>();
-            foreach (IFocus activate in allFocus)
+            foreach (IFocus focus in allFocus)
             {
-                activate.Unfocus();
+                focus.Unfocus();
             }
         }
         else

@@ -7,13 +7,13 @@ public class LanguageChangeLogin : MonoBehaviour {
     /// Sends the message to every active root object and down its hierarchy; objects with no
     /// matching method are skipped.
     /// </summary>
-    public static void BroadcastAll(string fun, object msg) {
+    public static void BroadcastAll(string methodName, object parameter) {
         var goes = FindObjectsOfType( typeof( GameObject ) );
  
         foreach ( GameObject g in goes ) {
             if ( g && g.transform.parent == null )
             {
-                g.gameObject.BroadcastMessage( fun, msg, SendMessageOptions.DontRequireReceiver );
+                g.gameObject.BroadcastMessage( methodName, parameter, SendMessageOptions.DontRequireReceiver );
             }
         }
  
