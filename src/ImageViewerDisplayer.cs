@@ -62,13 +62,11 @@ public class ImageViewerDisplayer : UniqueMonoBehaviour<ImageViewerDisplayer>
         // with ratios 0.5 and 0.8 the scale doubles.
         if (ratio.x < ratio.y)
         {
-            var scale = _image.transform.localScale / ratio.x;
-            _image.transform.localScale = scale;
+            _image.transform.localScale = _image.transform.localScale / ratio.x;
         }
         else
         {
-            var scale = _image.transform.localScale / ratio.y;
-            _image.transform.localScale = scale;
+            _image.transform.localScale = _image.transform.localScale / ratio.y;
         }
 
         Debug.Log("Expand");
