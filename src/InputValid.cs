@@ -108,7 +108,7 @@ public class InputValid : MonoBehaviour
         return true;
     }
 
-    public static bool MiniMaxValid(string t1, int min, int max, string typeMessage)
+    public static bool MiniMaxValid(string text, int min, int max, string typeMessage)
     {
         // Length rule min..max. For example, min 6 and max 20 builds "^.{6,20}$". The dot does not
         // match newlines, so multi-line input fails.
@@ -119,7 +119,7 @@ public class InputValid : MonoBehaviour
             string.Format("不得小於 {0} 且大於 {1} 個字符", min.ToString(), max.ToString())
             );
 
-        if (!(r.IsMatch(t1)))
+        if (!(r.IsMatch(text)))
         {
             PopupErrorMessage(typeMessage, str.GetByLanguage());
             return false;
