@@ -1,5 +1,4 @@
 using System;
-using System;
 using System.Collections.Generic;
 using TMPro;
 using UnityEngine;
@@ -24,12 +23,12 @@ public class TestNewScene : MonoBehaviour
     /// <summary>
     /// Every other button uses _location, so it only works after this callback has succeeded.
     /// </summary>
-    private void CallBackGetLocation(List<Location> obj, bool success)
+    private void CallBackGetLocation(List<Location> locations, bool success)
     {
         if (success)
         {
-            _location = obj;
-            foreach (var item in obj)
+            _location = locations;
+            foreach (var item in locations)
             {
                 Debug.Log(item.Name.Th);
             }
@@ -47,14 +46,14 @@ public class TestNewScene : MonoBehaviour
         db.GetReviews(_location[0].UID, CallBackRespondGetReview);
     }
 
-    private void CallBackRespondGetReview(List<Location> obj, bool arg2)
+    private void CallBackRespondGetReview(List<Location> locations, bool success)
     {
-        if (arg2)
+        if (success)
         {
             // Reviews and comments are fetched separately, so GetComment works only after
             // GetReview has filled _location[0].Reviews.
-            _location[0].Reviews = obj[0].Reviews;
-            Debug.Log(obj[0].Reviews[0].Text);
+            _location[0].Reviews = locations[0].Reviews;
+            Debug.Log(locations[0].Reviews[0].Text);
         }
         else
         {
@@ -67,13 +66,13 @@ public class TestNewScene : MonoBehaviour
         db.GetComment(_location[0].UID, _location[0].Reviews[0].UID, CallBackRespondGetComment);
     }
 
-    private void CallBackRespondGetComment(List<Location> obj, bool arg2)
+    private void CallBackRespondGetComment(List<Location> locations, bool success)
     {
-        if (arg2 == true)
+        if (success == true)
         {
-            _location[0].Reviews[0].Comments = obj[0].Reviews[0].Comments;
-            Debug.Log(obj[0].Reviews[0].Comments[0].Text);
-            Debug.Log(obj[0].Reviews[0].CommentCount);
+            _location[0].Reviews[0].Comments = locations[0].Reviews[0].Comments;
+            Debug.Log(locations[0].Reviews[0].Comments[0].Text);
+            Debug.Log(locations[0].Reviews[0].CommentCount);
         }
         else
         {
@@ -97,9 +96,9 @@ public class TestNewScene : MonoBehaviour
         , CallbackReview);
     }
 
-    private void CallbackReview(List<Location> obj, bool arg2)
+    private void CallbackReview(List<Location> locations, bool success)
     {
-        Debug.Log(obj[0].Reviews[0].Text);
+        Debug.Log(locations[0].Reviews[0].Text);
     }
 
     public void PushComment()
@@ -116,9 +115,9 @@ public class TestNewScene : MonoBehaviour
 
     }
 
-    private void CallbackPushComment(List<Location> obj, bool arg2)
+    private void CallbackPushComment(List<Location> locations, bool success)
     {
-        Debug.Log(obj[0].Reviews[0].Comments[0].UID);
+        Debug.Log(locations[0].Reviews[0].Comments[0].UID);
     }
 
     public void DeleteReview()
@@ -126,9 +125,9 @@ public class TestNewScene : MonoBehaviour
         db.DeleteReview(_location[0].UID, _location[0].Reviews[0], DeleteReviewCallback);
     }
 
-    private void DeleteReviewCallback(bool obj)
+    private void DeleteReviewCallback(bool success)
     {
-        if (obj)
+        if (success)
         {
             Debug.Log("Success Delete");
         }
@@ -148,9 +147,9 @@ public class TestNewScene : MonoBehaviour
                           DeleteCommentCallback);
     }
 
-    private void DeleteCommentCallback(bool obj)
+    private void DeleteCommentCallback(bool success)
     {
-        if (obj)
+        if (success)
         {
             Debug.Log("Success Delete");
         }
@@ -172,11 +171,11 @@ public class TestNewScene : MonoBehaviour
     }
 
 
-    private void EditReviewCallback(List<Location> arg1, bool arg2)
+    private void EditReviewCallback(List<Location> locations, bool success)
     {
-        if (arg2)
+        if (success)
         {
-            Debug.Log(arg1[0].Reviews[0].Text);
+            Debug.Log(locations[0].Reviews[0].Text);
         }
         else
         {
@@ -192,11 +191,11 @@ public class TestNewScene : MonoBehaviour
         }, CallbackComment);
     }
 
-    private void CallbackComment(List<Location> arg1, bool arg2)
+    private void CallbackComment(List<Location> locations, bool success)
     {
-        if (arg2)
+        if (success)
         {
-            Debug.Log(arg1[0].Reviews[0].Comments[0].Text);
+            Debug.Log(locations[0].Reviews[0].Comments[0].Text);
         }
         else
         {
@@ -236,15 +235,15 @@ public class TestNewScene : MonoBehaviour
         }, imagePath, CallbackEditUser);
     }
 
-    private void CallbackEditUser(User arg1, bool arg2)
+    private void CallbackEditUser(User user, bool success)
     {
-        if (arg2)
+        if (success)
         {
-            Debug.Log("New User : " + arg1.UID);
+            Debug.Log("New User : " + user.UID);
         }
         else
         {
-            Debug.Log("Fail to Edit User : " + arg1.UID);
+            Debug.Log("Fail to Edit User : " + user.UID);
         }
     }
 }
