@@ -46,7 +46,7 @@ public class SearchController : ControllerBase<SearchController>
            {
                // Case-sensitive substring match on the name; an empty keyword matches every
                // location.
-               return locations.Where((obj) => obj.GetName().Contains(keyword))
+               return locations.Where((location) => location.GetName().Contains(keyword))
                                .ToList();
            });
     }

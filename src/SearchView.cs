@@ -53,9 +53,9 @@ public class SearchView : CanvasUI, IView
         _currentData = locations;
     }
 
-    private void OnClick(ILocation obj)
+    private void OnClick(ILocation location)
     {
-        LocationReviewController.Controller.Open(obj);
+        LocationReviewController.Controller.Open(location);
     }
 
     #region Button Event

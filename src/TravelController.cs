@@ -39,7 +39,7 @@ public class TravelController : ControllerBase<TravelController>
 
         // Polls each frame until ready; each frame of waiting reports progress, which starts the
         // animation.
-        Promises.Coroutine<bool>((result) => WaitingServerReady(result))
+        Promises.Coroutine<bool>((promise) => WaitingServerReady(promise))
                 .Progress(p => OnProgress(p))
                 .Then((result) =>
                 {
@@ -66,15 +66,15 @@ public class TravelController : ControllerBase<TravelController>
     /// <summary>
     /// Resolves true once LocationSystem reports ready, with no timeout.
     /// </summary>
-    private System.Collections.IEnumerator WaitingServerReady(Promise<bool> arg)
+    private System.Collections.IEnumerator WaitingServerReady(Promise<bool> promise)
     {
         while (LocationSystem.Instance.IsReady() == false)
         {
             yield return null;
-            arg.ReportProgress(0f);
+            promise.ReportProgress(0f);
         }
 
-        arg.Resolve(true);
+        promise.Resolve(true);
     }
 
     IPromise<List<ILocation>> GetLocationsFromDatabase()
@@ -91,8 +91,8 @@ public class TravelController : ControllerBase<TravelController>
     {
         return location.GetCategory().Equals(filter);
     }
-    private List<ILocation> FilterData(List<ILocation> location, string filter)
+    private List<ILocation> FilterData(List<ILocation> locations, string filter)
     {
-        return location.Where(obj => obj.GetCategory().Equals(filter)).ToList();
+        return locations.Where(location => location.GetCategory().Equals(filter)).ToList();
     }
 }
