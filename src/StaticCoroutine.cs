@@ -16,18 +16,18 @@ public class StaticCoroutine : MonoBehaviour
         {
             if(_instance == null)
             {
-                var _object = new GameObject("StaticCoroutine");
-                _instance = _object.AddComponent<StaticCoroutine>();
+                var host = new GameObject("StaticCoroutine");
+                _instance = host.AddComponent<StaticCoroutine>();
                 // Keeps the host alive across scene loads, so running coroutines are not cut off
                 // by LoadScene.
-                DontDestroyOnLoad(_object.gameObject);
+                DontDestroyOnLoad(host);
             }
             return _instance;
         }
     }
 
-    public void PlayCoroutine(IEnumerator ie)
+    public void PlayCoroutine(IEnumerator routine)
     {
-        StartCoroutine(ie);
+        StartCoroutine(routine);
     }
 }
