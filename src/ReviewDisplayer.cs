@@ -97,8 +97,7 @@ public class ReviewDisplayer : UIAbstraction
 
         for (int i = 0; i < count; i++)
         {
-            var reviewdata = data[i];
-            AppendReviewObject(reviewdata);
+            AppendReviewObject(data[i]);
             Debug.Log("Loop : " + i);
         }
 
@@ -222,8 +221,8 @@ public class ReviewDisplayer : UIAbstraction
 
         // Clamps the match range so short input does not overrun, e.g. 120 chars with max 300
         // matches 120; "..." is added only past 300.
-        var maxmaxLen = Math.Min(input.Length, maxlen);
-        var textPreview = regex.Match(input, 0, maxmaxLen).Value;
+        var matchLength = Math.Min(input.Length, maxlen);
+        var textPreview = regex.Match(input, 0, matchLength).Value;
         var notFitIndicator = input.Length > maxlen ? "..." : string.Empty;
 
         return textPreview + notFitIndicator;

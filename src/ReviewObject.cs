@@ -147,10 +147,10 @@ public class ReviewObject : MonoBehaviour
             canvasGroup.alpha = alpha;
         }else
         {
-            var canvas = GetComponent<CanvasRenderer>();
-            if(canvas != null)
+            var canvasRenderer = GetComponent<CanvasRenderer>();
+            if(canvasRenderer != null)
             {
-                canvas.SetAlpha(alpha);
+                canvasRenderer.SetAlpha(alpha);
             }
         }
     }
