@@ -75,15 +75,15 @@ public class XRObjectDisplayer : CanvasUI {
                         ShowLoadingAudioButton(progress);
                     }).
                 Then(
-                r => {
+                clip => {
                     Debug.Log("resolved.. then play audio");
-                    PlayAudio(r);
+                    PlayAudio(clip);
                 }
             ).
             Catch(
-                r => {
+                exception => {
                     ShowPlayAudioButton();
-                    ShowError(r);
+                    ShowError(exception);
                 }
             );
         }
@@ -121,13 +121,13 @@ public class XRObjectDisplayer : CanvasUI {
         PlayButton.ActiveGameObject();
     }
 
-    private void ShowError(Exception r) {
-        Debug.Log(r.ToString());
+    private void ShowError(Exception exception) {
+        Debug.Log(exception.ToString());
     }
 
-    private void PlayAudio(AudioClip r) {
-        Debug.Log("Play audio -> " + r.name);
-        AudioSource.clip = r;
+    private void PlayAudio(AudioClip clip) {
+        Debug.Log("Play audio -> " + clip.name);
+        AudioSource.clip = clip;
         AudioSource.Play();
         ShowStopAudioButton();
     }
