@@ -61,7 +61,7 @@ public class XRSpriteRenderDisplayer : MonoBehaviour {
     }
 
     private void DisplayTexture() {
-        Texture _texture = null;
+        Texture texture = null;
         int index = -1;
         if (Textures != null) {
             // Maps the angle onto a frame index, e.g. 90 of 360 with 8 textures gives frame 2;
@@ -70,10 +70,10 @@ public class XRSpriteRenderDisplayer : MonoBehaviour {
             index = Mathf.Clamp(index == Textures.Length ? 0 : index, 0, Textures.Length - 1);
         }
 
-        _texture = Textures.GetIndex(index);
+        texture = Textures.GetIndex(index);
 
-        if (_texture != null) {
-            TargetRender.texture = _texture;
+        if (texture != null) {
+            TargetRender.texture = texture;
         }
         else {
             TargetRender.texture = DefualtTexture;
