@@ -67,9 +67,9 @@ public class UserRatingDisplayer : UIAbstraction
     /// Bars use a 0 to 1 range, for example 3 of 12 reviews gives 0.25. With a max of 0 the float
     /// division gives NaN or infinity, not an exception.
     /// </summary>
-    private void SetProgression(Progressbar bar,float crr,float max)
+    private void SetProgression(Progressbar bar,float current,float max)
     {
-        bar.SetCurrentValue(crr*1.0f/max);
+        bar.SetCurrentValue(current*1.0f/max);
         bar.SetMaxValue(1);
     }
 }
