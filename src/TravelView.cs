@@ -71,7 +71,7 @@ public class TravelView : CanvasUI, IView
     {
         foreach (var buttonSetting in ButtonSetting.Buttons)
         {
-            var button = Instantiate(ButtonSetting.Prefab, FilterButtonContent, false); ;
+            var button = Instantiate(ButtonSetting.Prefab, FilterButtonContent, false);
             button.Set(buttonSetting);
             // Each click runs the filter flow again for that button's keyword.
             button.Button.onClick.AddListener(() =>
@@ -134,9 +134,9 @@ public class TravelView : CanvasUI, IView
     /// <summary>
     /// The data must be stored first because OnOpen reads it.
     /// </summary>
-    public void Open(List<ILocation> location)
+    public void Open(List<ILocation> locations)
     {
-        SetData(location);
+        SetData(locations);
         Open();
     }
 
@@ -157,8 +157,8 @@ public class TravelView : CanvasUI, IView
     {
         LocationDatas = locations;
     }
-    private void OpenLocationReviewView(ILocation obj)
+    private void OpenLocationReviewView(ILocation location)
     {
-        LocationReviewController.Controller.Open(obj);
+        LocationReviewController.Controller.Open(location);
     }
 }
