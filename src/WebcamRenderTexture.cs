@@ -104,7 +104,7 @@ public class WebcamRenderTexture : MonoBehaviour
         var devices = WebCamTexture.devices;
         var currentDevice = _cameraTexture.deviceName;
 
-        var next = devices.GetNext(obj => obj.name.Equals(currentDevice));
+        var next = devices.GetNext(device => device.name.Equals(currentDevice));
 
         StopVideoCamera();
         _cameraTexture = new WebCamTexture(next.name);
