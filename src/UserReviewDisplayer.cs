@@ -292,7 +292,7 @@ public class UserReviewDisplayer : CanvasUI
     {
         // The comment is rebuilt from the IReviews fields so the database call receives a Comment.
         DatabaseHandler.Instance.BanComment(location.GetIdentify(), baseReview.GetIdentify(),
-            new global::Comment()
+            new Comment()
             {
                 UID = comment.GetIdentify(),
                 Text = comment.GetContent(),
