@@ -63,13 +63,13 @@ public class LocationBanner : MonoBehaviour, IReload
         }
     }
 
-    private void Set(string name, string location, Texture image)
+    private void Set(string name, string area, Texture image)
     {
         // -1 marks the distance as unknown until Reload computes it.
-        Set(name, location, image, -1);
+        Set(name, area, image, -1);
     }
 
-    private void Set(string name, string location, Texture image, double distance)
+    private void Set(string name, string area, Texture image, double distance)
     {
         Name.Set(name);
 

@@ -39,9 +39,7 @@ public class LocationBannerDisplayer : UIAbstraction
 
     static LocationBanner LocationBannerCreation()
     {
-        var banner = Instantiate(_staticPrefab);
-
-        return banner;
+        return Instantiate(_staticPrefab);
     }
 
     protected override void OnClose()
