@@ -30,16 +30,15 @@ public class LocationReviewController : ControllerBase<LocationReviewController>
             {
                 View.DisplayCoverImage(review);
                 View.DisplayLocationContent(review);
-                return;
             }).Then(() => DisplayUserReviewData(location));
     }
 
     /// <summary>
     /// True only while a fetch for the same location identifier is running.
     /// </summary>
-    private bool IsPulling(ILocation locationID)
+    private bool IsPulling(ILocation location)
     {
-        return _isFetch && _fetchLocation.GetIdentify().Equals(locationID.GetIdentify());
+        return _isFetch && _fetchLocation.GetIdentify().Equals(location.GetIdentify());
     }
     
     /// <summary>
@@ -104,14 +103,14 @@ public class LocationReviewController : ControllerBase<LocationReviewController>
         return ReviewSystem.Instance.GetAllUserReviews(location);
     }
 
-    public void ShareLocationToFacebook(ILocation review)
+    public void ShareLocationToFacebook(ILocation location)
     {
-        FacebookHandler.Share(GetLocationURL(review));
+        FacebookHandler.Share(GetLocationURL(location));
     }
 
-    public void OpenGoogleMap(ILocation review)
+    public void OpenGoogleMap(ILocation location)
     {
-        Application.OpenURL(GetLocationURL(review));
+        Application.OpenURL(GetLocationURL(location));
     }
 
     /// <summary>
@@ -120,14 +119,14 @@ public class LocationReviewController : ControllerBase<LocationReviewController>
     /// </summary>
     public string GetLocationURL(ILocation location)
     {
-        var targetLocation = LocationInput.Instance.LastPosition;
+        var devicePosition = LocationInput.Instance.LastPosition;
         GoogleMapUrlBuilder googleMapUrl =
             new GoogleMapUrlBuilder()
             {
                 OriginLocation = new GeoCoordinate()
                 {
-                    Latitude = targetLocation.Latitude,
-                    Longitude = targetLocation.Longtitude
+                    Latitude = devicePosition.Latitude,
+                    Longitude = devicePosition.Longtitude
                 },
                 DestinationLocation = location.GetGeocoordinate()
             };

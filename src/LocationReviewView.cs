@@ -213,10 +213,9 @@ public class LocationReviewView : CanvasUI, IView
         }
         RebuildContentSize();
     }
-    void OpenUserReview(ILocation location, IReviews obj)
+    void OpenUserReview(ILocation location, IReviews review)
     {
-        var reviewPostCanvas = UserReviewDisplayer.Instance;
-        reviewPostCanvas.Open(location, obj);
+        UserReviewDisplayer.Instance.Open(location, review);
     }
     /// <summary>
     /// Both the screen root and the scroll content are rebuilt so the content height follows
