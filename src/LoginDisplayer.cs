@@ -125,21 +125,21 @@ public class LoginDisplayer : MonoBehaviour
     /// Checks run in order and stop at the first failure; length must be 6 to 12 characters, so
     /// "abc12" fails and "abc123" passes.
     /// </summary>
-    bool PasswordValid(string t1)
+    bool PasswordValid(string text)
     {
-        if (!InputValid.EmptyValid(t1, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
+        if (!InputValid.EmptyValid(text, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
         {
             return false;
         }
-        if (!InputValid.LanguageValid(t1, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
+        if (!InputValid.LanguageValid(text, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
         {
             return false;
         }
-        if (!InputValid.SymbolValid(t1, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
+        if (!InputValid.SymbolValid(text, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
         {
             return false;
         }
-        if (!InputValid.MiniMaxValid(t1, 6, 12, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
+        if (!InputValid.MiniMaxValid(text, 6, 12, ErrorMessage.GetMessage(ErrorMessage.ErrorMessages.Password)))
         {
             return false;
         }

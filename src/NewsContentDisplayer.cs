@@ -23,8 +23,8 @@ public class NewsContentDisplayer : CanvasUI {
         ContentText.Set(Content?.GetContent());
         // With a null Content the ?. gives null; GetGalleryImages returning null still reaches
         // CreateISlider.
-        var ISliderArray = Content?.GetGalleryImages().CreateISlider();
-        ImageGallery.Set(ISliderArray);
+        var sliders = Content?.GetGalleryImages().CreateISlider();
+        ImageGallery.Set(sliders);
         ImageGallery.Open();
         Open();
     }

@@ -59,8 +59,8 @@ public class NewsDisplayer : UIAbstraction {
 
         Open();
     }
-    private void OpenNewsContentDisplayer(ISlider obj) {
-        IContent content = obj as IContent;
+    private void OpenNewsContentDisplayer(ISlider slider) {
+        IContent content = slider as IContent;
         if (content != null) {
             Debug.Log("Open -> some content");
             NewsContentDisplayer.Instance.Open(content);
