@@ -34,16 +34,16 @@ public class ObjectCreation : MonoBehaviour
       AssetBundle bundle = www.assetBundle;
       Debug.Log("WWW null ? " + www.bytesDownloaded + ",Bundle is null ? " + (bundle == null));
       if (bundle == null) yield break;
-      foreach (string loc in bundle.GetAllAssetNames())
+      foreach (string assetName in bundle.GetAllAssetNames())
       {
-        Debug.Log("have -> " + loc);
+        Debug.Log("have -> " + assetName);
       }
       // Each prefab in the bundle is instantiated once at its stored transform.
-      GameObject[] go = bundle.LoadAllAssets<GameObject>();
-      foreach (GameObject eeee in go)
+      GameObject[] assets = bundle.LoadAllAssets<GameObject>();
+      foreach (GameObject asset in assets)
       {
-        GameObject gggg = Instantiate(eeee);
-        Debug.Log("Create -> " + gggg);
+        GameObject created = Instantiate(asset);
+        Debug.Log("Create -> " + created);
       }
     }
   }

@@ -63,19 +63,19 @@ public class PlayerInput : UniqueMonoBehaviour<PlayerInput>
 
     private void TouchInput()
     {
-        int c = Input.touchCount;
-        var t = new Vector3[c];
+        int count = Input.touchCount;
+        var positions = new Vector3[count];
 
-        for (int i = 0; i < c; i++)
-            t[i] = Input.GetTouch(i).position;
+        for (int i = 0; i < count; i++)
+            positions[i] = Input.GetTouch(i).position;
     }
 
-    private void ProcessWithInput(Vector3 pos)
+    private void ProcessWithInput(Vector3 input)
     {
         if (InputEvent == null)
             return;
 
-        InputEvent.Invoke(pos);
+        InputEvent.Invoke(input);
     }
 
     private void ProcessWithInput(Vector3[] pos)

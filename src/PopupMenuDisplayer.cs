@@ -60,14 +60,14 @@ public class PopupMenuDisplayer : CanvasUI {
     }
 
     PopupMenuObject AppendMenuObject(Menu menu) {
-        var temp = _objectPool.GetAndActivateObject(popupObject => {
+        var poolObject = _objectPool.GetAndActivateObject(popupObject => {
             popupObject.SetupButton(menu.Text, () => {
                 menu.OnClick?.Invoke();
                 Close();
             });
             popupObject.gameObject.Active();
         });
-        return temp.Object;
+        return poolObject.Object;
     }
 
     public struct Menu {
