@@ -51,11 +51,10 @@ public class PhoneAuthServices : IAuth {
         _phoneNumber = phonenumber;
         auth = FirebaseAuth.DefaultInstance;
         _authPhone = Firebase.Auth.PhoneAuthProvider.GetInstance (auth);
-        // The timeout passed here is a literal, not the _timeout constant; the stored resend token
-        // is passed back so a second send can reuse it.
+        // The stored resend token is passed back so a second send can reuse it.
         _authPhone.VerifyPhoneNumber (
             _phoneNumber,
-            (uint) 10000,
+            _timeout,
             _token,
             (Credential credential) => {
                 // The platform verified the number without a typed code, so the credential is
