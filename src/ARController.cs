@@ -82,7 +82,7 @@ public class ARController : ControllerBase<ARController>
     {
         public ILocation ReferenceLocation;
         public GeoCoordinate Coordinate;
-        public float DetectedRadius;
+        public float DetectedAngle;
         public float DetectedRange;
 
         string IXRInformation.ID => ReferenceLocation.GetIdentify();
@@ -121,9 +121,9 @@ public class ARController : ControllerBase<ARController>
             return DetectedRange;
         }
 
-        public float GetDetectedRadius()
+        public float GetDetectedAngle()
         {
-            return DetectedRadius;
+            return DetectedAngle;
         }
     }
 
@@ -150,7 +150,7 @@ public class ARController : ControllerBase<ARController>
 
     /// <summary>
     /// Waits with no timeout until the location system is ready, then keeps every location within
-    /// 500 m. DetectedRange holds the distance and DetectedRadius holds the value from
+    /// 500 m. DetectedRange holds the distance and DetectedAngle holds the value from
     /// CalculateAngle. The callback still runs with an empty list when nothing is in range.
     /// </summary>
     private IEnumerator ScaningLocation(GeoCoordinate currentLocation,
@@ -181,7 +181,7 @@ public class ARController : ControllerBase<ARController>
                         ReferenceLocation = location,
                         Coordinate = location.GetGeocoordinate(),
                         DetectedRange = distance,
-                        DetectedRadius = angle,
+                        DetectedAngle = angle,
                     });
                 }
             }
@@ -232,7 +232,7 @@ public class ARController : ControllerBase<ARController>
             {
                 ReferenceLocation = locationData,
                 DetectedRange = 0,
-                DetectedRadius = 0,
+                DetectedAngle = 0,
                 Coordinate = locationData.GetGeocoordinate()
             };
 

@@ -867,9 +867,7 @@ public class DatabaseHandler
 
         databaseRef = databaseRef.Child("locations").Child(locationID).Child("reviewproperty");
 
-        var updatedProperty = new ReviewProperty();
-
-        updatedProperty = CalReviewProperty(rep, star);
+        var updatedProperty = CalReviewProperty(rep, star);
 
         try
         {

@@ -106,8 +106,8 @@ public class GPSLocationView : CanvasUI
         arButton.AutoRotate.Target = Camera.transform;
 
         arButton.SetCameraInput(Camera);
-        arButton.transform.position = new Vector3(10 + (Mathf.Cos(location.GetDetectedRadius()) * location.GetDetectedRange()),
-            arButton.transform.position.y, 10 + (Mathf.Sin(location.GetDetectedRadius()) * location.GetDetectedRange()));
+        arButton.transform.position = new Vector3(10 + (Mathf.Cos(location.GetDetectedAngle()) * location.GetDetectedRange()),
+            arButton.transform.position.y, 10 + (Mathf.Sin(location.GetDetectedAngle()) * location.GetDetectedRange()));
     }
 
     private void DisplayModel(IXRGeology location)

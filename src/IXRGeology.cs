@@ -7,5 +7,5 @@ public interface IXRGeology : IXRInformation
     string GetName();
     GeoCoordinate GetGeocoordinate();
     float GetDetectedRange();
-    float GetDetectedRadius();
+    float GetDetectedAngle();
 }

@@ -21,7 +21,7 @@ public class ModelObject : MonoBehaviour
     public void AppearByGeodistance(IXRGeology geology)
     {
         var range = geology.GetDetectedRange();
-        var angle = geology.GetDetectedRadius();
+        var angle = geology.GetDetectedAngle();
         transform.position = new Vector3(Mathf.Cos(angle) * range, transform.position.y, Mathf.Sin(angle) * range);
     }
 

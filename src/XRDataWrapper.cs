@@ -11,5 +11,5 @@ public class XRDataWrapper : IXRInformation, IXRGeology
     public string GetName() => ReferenceGeology?.GetName() ?? string.Empty;
     public GeoCoordinate GetGeocoordinate() => ReferenceGeology?.GetGeocoordinate() ?? default;
     public float GetDetectedRange() => ReferenceGeology?.GetDetectedRange() ?? 0;
-    public float GetDetectedRadius()=> ReferenceGeology?.GetDetectedRadius() ?? 0;
+    public float GetDetectedAngle()=> ReferenceGeology?.GetDetectedAngle() ?? 0;
 }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public class HideInInspector : Attribute { }
 
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
